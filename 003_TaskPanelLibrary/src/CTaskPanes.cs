@@ -130,20 +130,20 @@ namespace TaskPanelLibrary
 				p.ActionFont = actionFont;
 				p.TitleFromColor = titleFromColor;
 				p.TitleToColor = titleToColor;
-				p.CornerRadius = cornerRadius;
+				p.Radius = cornerRadius;
 				p.ForeColor = paneTitleForeColor;
 				p.ActionForeColor = paneActionForeColor;
 				p.ActionBackColor = paneActionBackColor;
-				p.ActionLeftMargin = actionLeftMargin;
-				p.ActionRightMargin = actionRightMargin;
-				p.ActionYMargin = actionYMargin;
+				p.LeftMargin = actionLeftMargin;
+				p.RightMargin = actionRightMargin;
+				p.ActionMargin = actionYMargin;
 				p.ShadowColor = shadowColor;
 				p.PostTitleMargin = postTitleMargin;
 				p.ButtonDownColor = buttonDownColor;
 				p.ButtonMouseOverColor = buttonMouseOverColor;
-				if(p.GetDesiredWidth() > paneWidth)
+				if(p.DesiredWidth > paneWidth)
 				{
-					paneWidth = (p.GetDesiredWidth());
+					paneWidth = (p.DesiredWidth);
 				}
 			}
 
@@ -154,7 +154,7 @@ namespace TaskPanelLibrary
 				p.Width = paneWidth;
 				// The height is taken after the width is set, because the pane's desired height is
 				// read only once its width is fixed.
-				int Height = p.GetDesiredHeight();
+				int Height = p.RePositionAllActions();
 				Height += postActionsMargin;
 				p.Height = Height;
 				// Each pane starts below the previous one; SecondPaneYOffset is the gap between
