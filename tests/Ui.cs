@@ -1,5 +1,6 @@
 // Test helper: runs Windows Forms work on its own STA thread and shows forms under Xvfb.
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -10,13 +11,26 @@ namespace Tests
 {
     static class Ui
     {
+        private static readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
+
+        /// <summary>
+        /// One STA thread does all the UI work of the run: Mono's Windows Forms posts
+        /// synchronization-context callbacks to the first UI thread, so it must stay alive.
+        /// </summary>
+        static Ui()
+        {
+            var T = new Thread(() => { foreach (Action Work in Queue.GetConsumingEnumerable()) { Work(); } });
+            T.SetApartmentState(ApartmentState.STA);
+            T.IsBackground = true;
+            T.Start();
+        }
+
         public static void Run(Action Work)
         {
             Exception Failure = null;
-            var T = new Thread(() => { try { Work(); } catch (Exception e) { Failure = e; } });
-            T.SetApartmentState(ApartmentState.STA);
-            T.Start();
-            Assert.True(T.Join(TimeSpan.FromMinutes(2)), "UI work timed out");
+            var Done = new ManualResetEvent(false);
+            Queue.Add(() => { try { Work(); } catch (Exception e) { Failure = e; } finally { Done.Set(); } });
+            Assert.True(Done.WaitOne(TimeSpan.FromMinutes(2)), "UI work timed out");
             if (Failure != null) { throw new Exception(Failure.Message, Failure); }
         }
 

@@ -28,10 +28,10 @@ namespace TorbeTor
         private void LoadFile()
         {
             RecentFiles.Clear();
-            CSimpleXmlElement oPARENT = CSimpleXmlElement.OpenFile(m_strFileName);
+            CSimpleXmlElement oPARENT = CSimpleXmlElement.OpenDocument(m_strFileName);
             if(oPARENT != null)
             {
-                List<CSimpleXmlElement> olstChildren = oPARENT.ChildrenWithTag(@"RecentlyOpenedFile");
+                List<CSimpleXmlElement> olstChildren = oPARENT.GetSimpleXmlElements(@"RecentlyOpenedFile");
                 if(olstChildren != null)
                 {
                     foreach(CSimpleXmlElement oCHILD in olstChildren)
@@ -61,12 +61,12 @@ namespace TorbeTor
 
         public void Save()
         {
-            CSimpleXmlElement oPARENT = CSimpleXmlElement.CreateNewRootElement(@"RecentFileList");
+            CSimpleXmlElement oPARENT = new CSimpleXmlElement(@"RecentFileList");
             foreach(string strRecentFile in RecentFiles)
             {
-                CSimpleXmlElement oCHILD = oPARENT.AddNewChild(@"RecentlyOpenedFile", strRecentFile);
+                CSimpleXmlElement oCHILD = oPARENT.AddChildElement(@"RecentlyOpenedFile", strRecentFile);
             }
-            bool bOut = oPARENT.SaveToFile(m_strFileName, true);
+            bool bOut = oPARENT.SaveTo(m_strFileName, true);
         }
 
         public System.Collections.Generic.List<string> RecentFiles

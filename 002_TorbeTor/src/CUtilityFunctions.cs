@@ -170,7 +170,7 @@ namespace TorbeTor
 
         public static System.Globalization.DateTimeFormatInfo BritishDateTimeFormat()
         {
-            System.Globalization.CultureInfo oCULTURE = new System.Globalization.CultureInfo("en_gb", false) ;
+            System.Globalization.CultureInfo oCULTURE = new System.Globalization.CultureInfo("en-GB", false) ;
             return oCULTURE.DateTimeFormat;
         }
 
@@ -178,7 +178,7 @@ namespace TorbeTor
         {
             if (m_NumberFormatBritish == null)
             {
-                System.Globalization.CultureInfo oCULTURE = new System.Globalization.CultureInfo("en_gb", false);
+                System.Globalization.CultureInfo oCULTURE = new System.Globalization.CultureInfo("en-GB", false);
                 m_NumberFormatBritish = oCULTURE.NumberFormat;
             }
         }

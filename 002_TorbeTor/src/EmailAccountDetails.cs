@@ -109,15 +109,15 @@ namespace TorbeTor
                 // The element names here must match those used in ReadFromData, or saved settings
                 // will not load back.
                 CSimpleXmlElement XMLPopServer
-                    = XmlUtilities.AddElement (ParentElement, StringTable.ps(13914), this.PopServer);
+                    = ParentElement.AddChildElement (StringTable.ps(13914), this.PopServer);
                 CSimpleXmlElement XMLPort
-                    = XmlUtilities.AddElement (ParentElement, StringTable.ps(13933), this.Port.ToString());
+                    = ParentElement.AddChildElement (StringTable.ps(13933), this.Port.ToString());
                 CSimpleXmlElement XMLUseSSL
-                    = XmlUtilities.AddElement (ParentElement, StringTable.ps(13942), this.UseSSL ? StringTable.ps(11622) : StringTable.ps(2318) );
+                    = ParentElement.AddChildElement (StringTable.ps(13942), this.UseSSL ? StringTable.ps(11622) : StringTable.ps(2318) );
                 CSimpleXmlElement XMLUsername
-                    = XmlUtilities.AddElement (ParentElement, StringTable.ps(13955), this.Username);
+                    = ParentElement.AddChildElement (StringTable.ps(13955), this.Username);
                 CSimpleXmlElement XMLPassword
-                    = XmlUtilities.AddElement (ParentElement, StringTable.ps(13972), this.Password);
+                    = ParentElement.AddChildElement (StringTable.ps(13972), this.Password);
             }
         }
 
@@ -132,12 +132,12 @@ namespace TorbeTor
             if (ParentElement != null)
             {
                 // The fallback values match the constructor's defaults.
-                this.PopServer = ParentElement.ReadValue(StringTable.ps(13914), "");
-                this.Port      = ParentElement.ReadValue(StringTable.ps(13933), 110);
+                this.PopServer = ParentElement.GetElement(StringTable.ps(13914), "");
+                this.Port      = ParentElement.GetElementAsInt(StringTable.ps(13933), 110);
                 // Only a stored value of 1 enables SSL.
-                this.UseSSL    = ParentElement.ReadValue(StringTable.ps(13942),  0) == 1;
-                this.Username  = ParentElement.ReadValue(StringTable.ps(13955), "");
-                this.Password  = ParentElement.ReadValue(StringTable.ps(13972), "");
+                this.UseSSL    = ParentElement.GetElementAsInt(StringTable.ps(13942),  0) == 1;
+                this.Username  = ParentElement.GetElement(StringTable.ps(13955), "");
+                this.Password  = ParentElement.GetElement(StringTable.ps(13972), "");
             }
         }
 

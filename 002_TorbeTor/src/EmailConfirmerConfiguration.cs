@@ -131,27 +131,27 @@ namespace TorbeTor
         {
             if(ParentElement != null)
             {
-                CSimpleXmlElement oCONDelete = ParentElement.AddNewChild("ConfenOnlyDeleteIfLinkClicked", ((OnlyDeleteEmailIfLinkClicked == true) ? "1" : "0"));
-                CSimpleXmlElement oCONCAL = ParentElement.AddNewChild("ConfenClickAllLinks", ((ClickAllLinks == true) ? "1" : "0"));
-                CSimpleXmlElement oCONEFW = ParentElement.AddNewChild("ConfenClickEmailsWithURLQueryString", ((ClickEmailsWithURLQueryString == true) ? "1" : "0"));
-                CSimpleXmlElement oCONCLUWKD = ParentElement.AddNewChild("ConfenClickLinksUsingKeywords", ((ClickURLsWithKeywords == true) ? "1" : "0"));
-                CSimpleXmlElement oCONExKey = ParentElement.AddNewChild("ConfexkEnabled", ((ExcludeKeywordsEnabled == true) ? "1" : "0"));
+                CSimpleXmlElement oCONDelete = ParentElement.AddChildElement("ConfenOnlyDeleteIfLinkClicked", ((OnlyDeleteEmailIfLinkClicked == true) ? "1" : "0"));
+                CSimpleXmlElement oCONCAL = ParentElement.AddChildElement("ConfenClickAllLinks", ((ClickAllLinks == true) ? "1" : "0"));
+                CSimpleXmlElement oCONEFW = ParentElement.AddChildElement("ConfenClickEmailsWithURLQueryString", ((ClickEmailsWithURLQueryString == true) ? "1" : "0"));
+                CSimpleXmlElement oCONCLUWKD = ParentElement.AddChildElement("ConfenClickLinksUsingKeywords", ((ClickURLsWithKeywords == true) ? "1" : "0"));
+                CSimpleXmlElement oCONExKey = ParentElement.AddChildElement("ConfexkEnabled", ((ExcludeKeywordsEnabled == true) ? "1" : "0"));
                 //Write all keywords to file
-                CSimpleXmlElement oKEYWORDS = ParentElement.AddNewChild("Keywords");
+                CSimpleXmlElement oKEYWORDS = ParentElement.AddChildElement("Keywords");
                 if(Keywords != null)
                 {
                     foreach(string Str in Keywords)
                     {
-                        CSimpleXmlElement oKEYWORD = oKEYWORDS.AddNewChild("Keyword", Str);
+                        CSimpleXmlElement oKEYWORD = oKEYWORDS.AddChildElement("Keyword", Str);
                     }
                 }
                 //Write all exclude keywords to file
-                CSimpleXmlElement oEXCLUDEKEYWORDS = ParentElement.AddNewChild("ExcludeKeywords");
+                CSimpleXmlElement oEXCLUDEKEYWORDS = ParentElement.AddChildElement("ExcludeKeywords");
                 if(ExcludeKeywords != null)
                 {
                     foreach(string Str in ExcludeKeywords)
                     {
-                        CSimpleXmlElement oKEYWORD = oEXCLUDEKEYWORDS.AddNewChild("Keyword", Str);
+                        CSimpleXmlElement oKEYWORD = oEXCLUDEKEYWORDS.AddChildElement("Keyword", Str);
                     }
                 }
             }
@@ -166,19 +166,19 @@ namespace TorbeTor
         {
             if(ParentElement != null)
             {
-                OnlyDeleteEmailIfLinkClicked = ParentElement.ChildIntegerWithAttributeValue("ConfenOnlyDeleteIfLinkClicked", "Value", 0) == 1;
-                ClickEmailsWithURLQueryString = ParentElement.ChildIntegerWithAttributeValue("ConfenClickEmailsWithURLQueryString", "Value", 0) == 1;
-                ExcludeKeywordsEnabled = ParentElement.ChildIntegerWithAttributeValue("ConfexkEnabled", "Value", 0) == 1;
-                ClickAllLinks = ParentElement.ChildIntegerWithAttributeValue("ConfenClickAllLinks", "Value", 0) == 1;
-                ClickURLsWithKeywords = ParentElement.ChildIntegerWithAttributeValue("ConfenClickLinksUsingKeywords", "Value", 0) == 1;
+                OnlyDeleteEmailIfLinkClicked = ParentElement.GetElementAsInt("ConfenOnlyDeleteIfLinkClicked", 0) == 1;
+                ClickEmailsWithURLQueryString = ParentElement.GetElementAsInt("ConfenClickEmailsWithURLQueryString", 0) == 1;
+                ExcludeKeywordsEnabled = ParentElement.GetElementAsInt("ConfexkEnabled", 0) == 1;
+                ClickAllLinks = ParentElement.GetElementAsInt("ConfenClickAllLinks", 0) == 1;
+                ClickURLsWithKeywords = ParentElement.GetElementAsInt("ConfenClickLinksUsingKeywords", 0) == 1;
                 // Both lists are rebuilt from scratch, so the constructor's default keywords are
                 // dropped. A missing "Keywords" or "ExcludeKeywords" element gives an empty list,
                 // never null.
                 Keywords = new List<string>();
-                CSimpleXmlElement oKEYWORDS = ParentElement.ChildWithTagName("Keywords");
+                CSimpleXmlElement oKEYWORDS = ParentElement.GetSimpleXmlElement("Keywords");
                 if(oKEYWORDS != null)
                 {
-                    List<CSimpleXmlElement> olstKEYWORDS = oKEYWORDS.ChildrenWithTag("Keyword");
+                    List<CSimpleXmlElement> olstKEYWORDS = oKEYWORDS.GetSimpleXmlElements("Keyword");
                     if(olstKEYWORDS != null)
                     {
                         foreach(CSimpleXmlElement oKEYWORD in olstKEYWORDS)
@@ -188,10 +188,10 @@ namespace TorbeTor
                     }
                 }
                 ExcludeKeywords = new List<string>();
-                CSimpleXmlElement oEXCLUDEKEYWORDS = ParentElement.ChildWithTagName("ExcludeKeywords");
+                CSimpleXmlElement oEXCLUDEKEYWORDS = ParentElement.GetSimpleXmlElement("ExcludeKeywords");
                 if (oEXCLUDEKEYWORDS != null)
                 {
-                    List<CSimpleXmlElement> olstKEYWORDS = oEXCLUDEKEYWORDS.ChildrenWithTag("Keyword");
+                    List<CSimpleXmlElement> olstKEYWORDS = oEXCLUDEKEYWORDS.GetSimpleXmlElements("Keyword");
                     if (olstKEYWORDS != null)
                     {
                         foreach (CSimpleXmlElement oKEYWORD in olstKEYWORDS)
