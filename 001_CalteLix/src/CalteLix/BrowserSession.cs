@@ -236,7 +236,7 @@ namespace CalteLix
             // The body is the form's fields as built by FormElements, encoded as UTF-8, and
             // ContentLength is the byte count, so non-ASCII characters make it larger than the
             // character count.
-            string pd = this.FormElements.PostHTTPRequestAsString();
+            string pd = this.FormElements.AssemblePostPayload();
             byte[] postBuffer = Encoding.UTF8.GetBytes(pd.ToCharArray());
             e.ContentLength = postBuffer.Length; ;
             e.ContentType = "application/x-www-form-urlencoded";
@@ -342,12 +342,13 @@ namespace CalteLix
         {
             get
             {
-                // Returns false when no document has been loaded yet.
+                // Returns false when no document has been loaded yet; a page whose text has no
+                // closing html tag was cut short.
                 if (m_doc == null)
                 {
                     return false;
                 }
-                return m_doc.PageTrunctated;
+                return m_doc.ParsedText.IndexOf("</html>", StringComparison.OrdinalIgnoreCase) < 0;
             }
         }
         // This method sets the HtmlDocument field and updates the FormCollection and FormElements with info

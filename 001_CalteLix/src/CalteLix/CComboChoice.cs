@@ -32,5 +32,16 @@ namespace CalteLix
         {
             get { return TheValue; }
         }
+        /// <summary>
+        /// The last name of the path, or "" when there are no names.
+        /// </summary>
+        public string StringForLastLevel()
+        {
+            if (TheChoices == null || TheChoices.Count == 0)
+            {
+                return "";
+            }
+            return (string)TheChoices[TheChoices.Count - 1];
+        }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Chooses the category to submit under for a directory URL and decides whether a URL is excluded.
- * Both answers come from two XmlConfig tables looked up through CUtilities.CategoryForDir, where
+ * Both answers come from two XmlConfig tables looked up through XmlConfig.ReadString, where
  * an empty string means no entry.
  */
 using System;
@@ -35,10 +35,10 @@ namespace CalteLix
         public string CategoryForDir(string URL)
         {
             string retval;
-            retval = CUtilities.CategoryForDir(mDirectoryCategories, URL);
+            retval = mDirectoryCategories.ReadString(URL);
             if (retval == "")
             {
-                retval = CUtilities.CategoryForDir(mDirectoryCategories, CUtilities.DomainName(URL));
+                retval = mDirectoryCategories.ReadString(CUtilities.DomainName(URL));
                 if (retval != "") { return retval; }
                 return mDefaultCategory;
             }
@@ -49,7 +49,7 @@ namespace CalteLix
         {
             string Directory;
             Directory = CDirectoryCategoryManager.ShorterURL(URL);
-            return (CUtilities.CategoryForDir(mExcludeCategories, Directory) == "");
+            return (mExcludeCategories.ReadString(Directory) == "");
         }
 
         public static string ShorterURL(string URL)

@@ -51,12 +51,12 @@ namespace CalteLix
             // back after each change so that later changes are reported again.
             foreach (CDirectoryStatus Status in Statuses)
             {
-                if (SingletonHolder101.GetStatus(Status) != CDirectoryStatus.T_DIRECTORY_STATUS.DELETED)
+                if (Status.Status != CDirectoryStatus.T_DIRECTORY_STATUS.DELETED)
                 {
                     // Detach while changing so no update is reported
-                    OwnerLinker.SetOwner(Status, null);
-                    SingletonHolder088.SetStatus(Status, CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED);
-                    OwnerLinker.SetOwner(Status, this);
+                    Status.Owner = null;
+                    Status.SetStatus(CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED);
+                    Status.Owner = this;
                 }
             }
         }
@@ -69,9 +69,9 @@ namespace CalteLix
             string PR = Status.PageRank;
             // A PageRank equal to one embedded text is counted under a second embedded text, so
             // the two spellings share one tally.
-            if (PR == EmbeddedData.GetString(417))
+            if (PR == EmbeddedData.sm(417))
             {
-                PR = EmbeddedData.GetString(422);
+                PR = EmbeddedData.sm(422);
             }
 
             // PRs and Counts are parallel lists: Counts[i] is the tally for PRs[i], and each PR
@@ -134,9 +134,9 @@ namespace CalteLix
             foreach (CDirectoryStatus Status in Statuses)
             {
                 // Only free entries are counted, split into standard and custom tallies.
-                if (PaidKindResolver.GetPaid(Status) == CDirectoryStatus.T_PAID.Free)
+                if (Status.Paid == CDirectoryStatus.T_PAID.Free)
                 {
-                    if (SingletonHolder139.IsStandard(Status))
+                    if (Status.IsStandard)
                     {
                         CountPR(StandardPRs, StandardCounts, Status);
                     }
@@ -168,29 +168,29 @@ namespace CalteLix
             if (mSubmitRecords != null)
             {
                 // Only the first count from the records is used; the other three are discarded.
-                SubmitRecordReader.GetCounts(mSubmitRecords, out NumSucceeded, out Ignored1, out Ignored2, out Ignored3);
+                mSubmitRecords.Statistics(out NumSucceeded, out Ignored1, out Ignored2, out Ignored3);
             }
 
             foreach (CDirectoryStatus Status in Statuses)
             {
                 // When a category manager is given, only entries whose URL it matches are counted;
                 // null means no category filter.
-                if (DirCatMan != null && !CategoryMatcher.Matches(DirCatMan, UrlReader.GetURL(Status)))
+                if (DirCatMan != null && !DirCatMan.URLIncluded(Status.URL))
                 {
                     continue;
                 }
 
-                if (FreeOnly && PaidKindResolver.GetPaid(Status) != CDirectoryStatus.T_PAID.Free)
+                if (FreeOnly && Status.Paid != CDirectoryStatus.T_PAID.Free)
                 {
                     continue;
                 }
 
-                CDirectoryStatus.T_DIRECTORY_STATUS DirStatus = SingletonHolder101.GetStatus(Status);
+                CDirectoryStatus.T_DIRECTORY_STATUS DirStatus = Status.Status;
 
                 if (DirStatus == CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED)
                 {
                     NotVisited++;
-                    if (FastVisitChecker.IsFast(Status))
+                    if (Status.IsFast)
                     {
                         NVFast++;
                     }
@@ -232,8 +232,8 @@ namespace CalteLix
             {
                 // Both links point the entry back at this collection; ResetToNotVisited clears the
                 // first one to keep a change from being reported.
-                OwnerLinker.SetOwner(Status, this);
-                StatusOwnerLinker.SetStatuses(Status, this);
+                Status.Owner = this;
+                Status.Statuses = this;
                 // Any exception from the add is swallowed, which leaves the entry linked but not
                 // listed.
                 try
@@ -256,7 +256,7 @@ namespace CalteLix
             bool Inserted = false;
             // A URL containing one embedded text is preferred: on an equal PageRank it goes ahead
             // of the entries already there instead of after them.
-            bool Preferred = UrlReader.GetURL(Status).ToLower().Contains(EmbeddedData.GetString(425));
+            bool Preferred = Status.URL.ToLower().Contains(EmbeddedData.sm(425));
 
             // Keeps the list in descending PageRank order, compared as text, by inserting before
             // the first element with a smaller value. Example: with PRs ["6","4"], inserting "5"
@@ -285,13 +285,13 @@ namespace CalteLix
         {
             // Removes one embedded text, cuts the URL at the first occurrence of a second one,
             // then removes a third; ReorderList uses the result as its duplicate key.
-            string Result = URL.Replace(EmbeddedData.GetString(378), "");
-            int Index = Result.IndexOf(EmbeddedData.GetString(450));
+            string Result = URL.Replace(EmbeddedData.sm(378), "");
+            int Index = Result.IndexOf(EmbeddedData.sm(450));
             if (Index != -1)
             {
                 Result = Result.Substring(0, Index);
             }
-            Result = Result.Replace(EmbeddedData.GetString(453), "");
+            Result = Result.Replace(EmbeddedData.sm(453), "");
             return Result;
         }
 
@@ -312,7 +312,7 @@ namespace CalteLix
 
                 for (int j = 0; j < Sorted.Count; j++)
                 {
-                    if (StatusDateReader.GetDate(Status).CompareTo(StatusDateReader.GetDate(Sorted[j])) > 0)
+                    if (Status.Date.CompareTo(Sorted[j].Date) > 0)
                     {
                         Sorted.Insert(j, Status);
                         Inserted = true;
@@ -346,7 +346,7 @@ namespace CalteLix
                 {
                     // The same insertion sort with the comparison reversed; ties again keep their
                     // original order.
-                    if (StatusDateReader.GetDate(Status).CompareTo(StatusDateReader.GetDate(Sorted[j])) < 0)
+                    if (Status.Date.CompareTo(Sorted[j].Date) < 0)
                     {
                         Sorted.Insert(j, Status);
                         Inserted = true;
@@ -377,13 +377,13 @@ namespace CalteLix
             for (int i = 0; i < mStatuses.Count; i++)
             {
                 CDirectoryStatus Status = mStatuses[i];
-                string Key = StripURL(UrlReader.GetURL(Status)).ToLower();
+                string Key = StripURL(Status.URL).ToLower();
 
                 if (!Seen.ContainsKey(Key))
                 {
                     // A deleted entry that is being discarded is not recorded in Seen, so a later
                     // non-deleted duplicate of the same URL can still be kept.
-                    if (SingletonHolder101.GetStatus(Status) != CDirectoryStatus.T_DIRECTORY_STATUS.DELETED || !DiscardDeleted)
+                    if (Status.Status != CDirectoryStatus.T_DIRECTORY_STATUS.DELETED || !DiscardDeleted)
                     {
                         Seen.Add(Key, Status);
                         // InOrder splits entries into a free group and a paid-or-unknown group,
@@ -391,7 +391,7 @@ namespace CalteLix
                         // stays in list order in TopStatuses, so FreeOnly removes nothing.
                         if (InOrder)
                         {
-                            CDirectoryStatus.T_PAID Paid = PaidKindResolver.GetPaid(Status);
+                            CDirectoryStatus.T_PAID Paid = Status.Paid;
                             if (Paid == CDirectoryStatus.T_PAID.Paid || Paid == CDirectoryStatus.T_PAID.Unknown)
                             {
                                 InsertByPR(PaidStatuses, Status);
@@ -430,7 +430,7 @@ namespace CalteLix
 
             foreach (CDirectoryStatus Status in mStatuses)
             {
-                if (UrlReader.GetURL(Status).ToLower().Equals(LowerURL))
+                if (Status.URL.ToLower().Equals(LowerURL))
                 {
                     return (Status);
                 }
@@ -449,7 +449,7 @@ namespace CalteLix
             CDirectoryStatus Status = StatusForURL(URL);
             if (Status != null)
             {
-                SingletonHolder088.SetStatus(Status, CDirectoryStatus.T_DIRECTORY_STATUS.DELETED);
+                Status.SetStatus(CDirectoryStatus.T_DIRECTORY_STATUS.DELETED);
             }
         }
 
@@ -460,9 +460,9 @@ namespace CalteLix
         {
             // Like StripURL, but it lowercases first and only removes the two texts, without
             // cutting the URL short.
-            string URL = UrlReader.GetURL(Status).ToLower();
-            URL = URL.Replace(EmbeddedData.GetString(378), "");
-            URL = URL.Replace(EmbeddedData.GetString(453), "");
+            string URL = Status.URL.ToLower();
+            URL = URL.Replace(EmbeddedData.sm(378), "");
+            URL = URL.Replace(EmbeddedData.sm(453), "");
             return URL;
         }
 
@@ -484,11 +484,11 @@ namespace CalteLix
                 for (int j = i + 1; j < mStatuses.Count; j++)
                 {
                     CDirectoryStatus Other = mStatuses[j];
-                    if (UrlReader.GetURL(Other).Length == UrlReader.GetURL(Status).Length)
+                    if (Other.URL.Length == Status.URL.Length)
                     {
                         if (NormalisedURL(Other).Equals(URL))
                         {
-                            SingletonHolder088.SetStatus(Other, CDirectoryStatus.T_DIRECTORY_STATUS.DELETED);
+                            Other.SetStatus(CDirectoryStatus.T_DIRECTORY_STATUS.DELETED);
                             // Removed lists every entry marked here; an entry that matches several
                             // earlier ones is added once per match.
                             Removed.Add(Other);
@@ -507,13 +507,13 @@ namespace CalteLix
         {
             foreach (CDirectoryStatus Status in mStatuses)
             {
-                CDirectoryStatus.T_DIRECTORY_STATUS DirStatus = SingletonHolder101.GetStatus(Status);
+                CDirectoryStatus.T_DIRECTORY_STATUS DirStatus = Status.Status;
                 // Entries left LOADED or LOADING go back to NOT_VISITED, so DirectoryStats counts
                 // them as not visited again.
                 if (DirStatus == CDirectoryStatus.T_DIRECTORY_STATUS.LOADED ||
                     DirStatus == CDirectoryStatus.T_DIRECTORY_STATUS.LOADING)
                 {
-                    SingletonHolder088.SetStatus(Status, CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED);
+                    Status.SetStatus(CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED);
                 }
             }
         }
@@ -529,12 +529,12 @@ namespace CalteLix
                 {
                     // Only entries that are both good and fast are written, each as its own child
                     // element.
-                    if (GoodChecker.IsGood(Status) && FastVisitChecker.IsFast(Status))
+                    if (Status.IsGood && Status.IsFast)
                     {
-                        CSimpleXmlElement Element = XmlChildFinder.AddChild(ParentElement, EmbeddedData.GetString(462));
+                        CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
                         if ((object)Element != null)
                         {
-                            GoodDataWriter.WriteGood(Status, Element);
+                            Status.AddToData(Element, false);
                         }
                     }
                 }
@@ -551,12 +551,12 @@ namespace CalteLix
                 // Directories not tied to a site are written first
                 foreach (CDirectoryStatus Status in mStatuses)
                 {
-                    if (!SiteRelationChecker.IsSiteRelated(Status))
+                    if (!Status.IsSiteRelated)
                     {
-                        CSimpleXmlElement Element = XmlChildFinder.AddChild(ParentElement, EmbeddedData.GetString(462));
+                        CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
                         if ((object)Element != null)
                         {
-                            DataWriter.Write(Status, Element, SaveSiteRelatedData);
+                            Status.AddToData(Element, SaveSiteRelatedData);
                         }
                     }
                 }
@@ -565,12 +565,12 @@ namespace CalteLix
                 // ReadFromData restores them in this grouped order.
                 foreach (CDirectoryStatus Status in mStatuses)
                 {
-                    if (SiteRelationChecker.IsSiteRelated(Status))
+                    if (Status.IsSiteRelated)
                     {
-                        CSimpleXmlElement Element = XmlChildFinder.AddChild(ParentElement, EmbeddedData.GetString(462));
+                        CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
                         if ((object)Element != null)
                         {
-                            DataWriter.Write(Status, Element, SaveSiteRelatedData);
+                            Status.AddToData(Element, SaveSiteRelatedData);
                         }
                     }
                 }
@@ -588,8 +588,8 @@ namespace CalteLix
 
             for (int i = 0; i < List.Count; i++)
             {
-                if (UrlReader.GetURL(List[i]).ToLower().Equals(LowerURL) &&
-                    SingletonHolder101.GetStatus(List[i]) == CDirectoryStatus.T_DIRECTORY_STATUS.DELETED)
+                if (List[i].URL.ToLower().Equals(LowerURL) &&
+                    List[i].Status == CDirectoryStatus.T_DIRECTORY_STATUS.DELETED)
                 {
                     return (List[i]);
                 }
@@ -609,7 +609,7 @@ namespace CalteLix
 
             if ((object)ParentElement != null)
             {
-                List<CSimpleXmlElement> Elements = SingletonHolder013.GetChildren(ParentElement, EmbeddedData.GetString(462));
+                List<CSimpleXmlElement> Elements = ParentElement.GetSimpleXmlElements(EmbeddedData.sm(462));
                 if (Elements != null)
                 {
                     foreach (CSimpleXmlElement Element in Elements)
@@ -618,7 +618,7 @@ namespace CalteLix
                         // constructor, rather than through AddDirectoryStatus; the element then
                         // fills them in.
                         CDirectoryStatus Status = new CDirectoryStatus("", this, this);
-                        DataReader.Read(Status, Element);
+                        Status.ReadFromData(Element);
                         // An exception from the add is swallowed, and that entry is skipped.
                         try
                         {

@@ -135,7 +135,7 @@ namespace CalteLix
                 foreach (CDirectorySubmitRecord rec in mRecs.Values)
                 {
                     CSimpleXmlElement e;
-                    e = ParentElement.AddElement("DirectorySubmitRecord");
+                    e = ParentElement.AddChildElement("DirectorySubmitRecord");
                     if (e != null)
                     {
                         rec.AddToData(e);
@@ -154,7 +154,7 @@ namespace CalteLix
             if (ParentElement != null)
             {
                 List<CSimpleXmlElement> xmlcol;
-                xmlcol = ParentElement.FindAllSimpleXmlElements("DirectorySubmitRecord");
+                xmlcol = ParentElement.GetSimpleXmlElements("DirectorySubmitRecord");
                 if (xmlcol != null)
                 {
                     foreach (CSimpleXmlElement xml in xmlcol)

@@ -1,6 +1,5 @@
 /*
- * Supplies the form values for one site, drawn from the choice lists that the cl* helpers return
- * for CurrentSite. A shared cycle index picks the same position in the title, description and name
+ * Supplies the form values for one site, drawn from the choice lists of CurrentSite. A shared cycle index picks the same position in the title, description and name
  * lists, so one submission gets values that belong together. ValueForName maps a form field name
  * to a value and expands random tags for the title, description and email fields. It caches the
  * expanded results so the Returned* properties report what was last handed out. AddCategory and
@@ -42,7 +41,7 @@ namespace CalteLix
         /// </summary>
         private string title = "";
         /// <summary>
-        /// Written only by the ValueForName branch that expands clsFormParameters.Email, and read
+        /// Written only by the ValueForName branch that expands the site's Email, and read
         /// back through ReturnedName.
         /// </summary>
         private string name = "";
@@ -72,12 +71,12 @@ namespace CalteLix
 
         public bool DeepMatches
         {
-            get { return clsFormParameters.DeepMatches(CurrentSite); }
+            get { return CurrentSite.DeepCategoryMatching; }
         }
 
         public bool RandomMatch
         {
-            get { return clsFormParameters.RandomDescriptionTitle(CurrentSite); }
+            get { return CurrentSite.RandomCategory; }
         }
 
         public string ReturnedDescription
@@ -102,13 +101,13 @@ namespace CalteLix
             {
                 cycle = value;
 
-                int NumTitleChoices = clsTitle.TitleChoices(CurrentSite).Count;
-                int NumDescriptionChoices = clsDescription.DescriptionChoices(CurrentSite).Count;
+                int NumTitleChoices = CurrentSite.Titles.Count;
+                int NumDescriptionChoices = CurrentSite.Descriptions.Count;
                 int NumNameChoices = clsMarketerName.MarketerNameChoices(CurrentSite).Count;
 
                 // In this mode MarketerName returns Description, so the description count stands
                 // in for the name count when deciding when to wrap.
-                if (clsURL.UseAdditionalDescription(CurrentSite))
+                if (CurrentSite.UseDescriptionForMeta)
                 {
                     NumNameChoices = NumDescriptionChoices;
                 }
@@ -127,18 +126,18 @@ namespace CalteLix
             get
             {
                 // First case. There are no choices.
-                if (clsTitle.TitleChoices(CurrentSite).Count == 0)
+                if (CurrentSite.Titles.Count == 0)
                 {
                     return "";
                 }
                 // Second case. Cycle is too high.
-                else if (cycle >= clsTitle.TitleChoices(CurrentSite).Count)
+                else if (cycle >= CurrentSite.Titles.Count)
                 {
-                    return (string)clsTitle.TitleChoices(CurrentSite)[clsTitle.TitleChoices(CurrentSite).Count - 1];
+                    return (string)CurrentSite.Titles[CurrentSite.Titles.Count - 1];
                 }
                 else
                 {
-                    return (string)clsTitle.TitleChoices(CurrentSite)[cycle];
+                    return (string)CurrentSite.Titles[cycle];
                 }
             }
         }
@@ -151,18 +150,18 @@ namespace CalteLix
             get
             {
                 // First case. There are no choices.
-                if (clsDescription.DescriptionChoices(CurrentSite).Count == 0)
+                if (CurrentSite.Descriptions.Count == 0)
                 {
                     return "";
                 }
                 // Second case. Cycle is too high.
-                else if (cycle >= clsDescription.DescriptionChoices(CurrentSite).Count)
+                else if (cycle >= CurrentSite.Descriptions.Count)
                 {
-                    return (string)clsDescription.DescriptionChoices(CurrentSite)[clsDescription.DescriptionChoices(CurrentSite).Count - 1];
+                    return (string)CurrentSite.Descriptions[CurrentSite.Descriptions.Count - 1];
                 }
                 else
                 {
-                    return (string)clsDescription.DescriptionChoices(CurrentSite)[cycle];
+                    return (string)CurrentSite.Descriptions[cycle];
                 }
             }
         }
@@ -191,7 +190,7 @@ namespace CalteLix
         {
             // In this mode the name field reuses the current description, which is the same case
             // the Cycle setter accounts for.
-            if (clsURL.UseAdditionalDescription(CurrentSite))
+            if (CurrentSite.UseDescriptionForMeta)
             {
                 return Description;
             }
@@ -238,7 +237,7 @@ namespace CalteLix
             }
             else if (Name == EmbeddedData.sm(872))
             {
-                return clsFormParameters.SlowURL(CurrentSite);
+                return CurrentSite.URL;
             }
             else if (Name == EmbeddedData.sm(13041))
             {
@@ -251,20 +250,20 @@ namespace CalteLix
             }
             else if (Name == EmbeddedData.sm(13097))
             {
-                return clsKeywords.Keywords(CurrentSite);
+                return CurrentSite.Keywords;
             }
             else if (Name == EmbeddedData.sm(3284))
             {
-                name = clsHandleRandomTags.CalculateRandomTags(m_Rand, clsFormParameters.Email(CurrentSite));
+                name = clsHandleRandomTags.CalculateRandomTags(m_Rand, CurrentSite.Email);
                 return name;
             }
             else if (Name == EmbeddedData.sm(13114))
             {
-                return clsFormParameters.Phone(CurrentSite);
+                return CurrentSite.Phone;
             }
             else if (Name == EmbeddedData.sm(2337))
             {
-                return clsFormParameters.PhoneExtension(CurrentSite);
+                return CurrentSite.PhoneExtension;
             }
             else
             {
@@ -372,7 +371,7 @@ namespace CalteLix
             if (CurrentSite != null)
             {
                 // Start with describing all the categories
-                ArrayList keys = clsCategories.CategoryChoices(CurrentSite);
+                ArrayList keys = CurrentSite.Categories;
                 foreach (ArrayList cat in keys)
                 {
                     if (cat.Count == 0)
@@ -385,7 +384,7 @@ namespace CalteLix
                 }
 
                 // Add the additional keywords for this site
-                string[] kk = clsKeywords.Keywords(CurrentSite).Split(',');
+                string[] kk = CurrentSite.Keywords.Split(',');
                 if (kk != null)
                 {
                     foreach (string k in kk)
@@ -410,7 +409,7 @@ namespace CalteLix
             if (Name == EmbeddedData.sm(13125) ||
                 Name == EmbeddedData.sm(13148))
             {
-                return clsCategories.CategoryChoices(CurrentSite);
+                return CurrentSite.Categories;
             }
             else
             {

@@ -8,6 +8,7 @@ using PelviMexDatabaseUtilities;
 using TorbeTor;
 using System;
 using System.Data;
+using Core;
 
 namespace CalteLix
 {
@@ -66,9 +67,9 @@ namespace CalteLix
 		{
 			if (FieldMappingElement != null)
 			{
-				FieldMappingElement.AddAttribute(StringLiterals.s_001461, this.m_Type.ToString());
-				FieldMappingElement.AddAttribute(StringLiterals.s_001484, this.m_HTMLName);
-				FieldMappingElement.AddAttribute(StringLiterals.s_001499, this.m_DbName);
+				FieldMappingElement.SetAttribute(EmbeddedData.sm(1461), this.m_Type.ToString());
+				FieldMappingElement.SetAttribute(EmbeddedData.sm(1484), this.m_HTMLName);
+				FieldMappingElement.SetAttribute(EmbeddedData.sm(1499), this.m_DbName);
 			}
 		}
 		public void ReadFromData(CSimpleXmlElement FieldMappingElement)
@@ -78,7 +79,7 @@ namespace CalteLix
 			this.m_Type = CFieldMapping.T_FIELD_TYPE.TEXT;
 			if (FieldMappingElement != null)
 			{
-				string attribute = FieldMappingElement.GetAttribute(StringLiterals.s_001461, StringLiterals.s_000245);
+				string attribute = FieldMappingElement.GetAttribute(EmbeddedData.sm(1461));
 				if (attribute == CFieldMapping.T_FIELD_TYPE.BUTTON.ToString())
 				{
 					this.m_Type = CFieldMapping.T_FIELD_TYPE.BUTTON;
@@ -112,8 +113,8 @@ namespace CalteLix
 					}
 				}
 				// Missing name attributes become empty strings.
-				this.m_HTMLName = FieldMappingElement.GetAttribute(StringLiterals.s_001484, "");
-				this.m_DbName = FieldMappingElement.GetAttribute(StringLiterals.s_001499, "");
+				this.m_HTMLName = FieldMappingElement.GetAttribute(EmbeddedData.sm(1484));
+				this.m_DbName = FieldMappingElement.GetAttribute(EmbeddedData.sm(1499));
 			}
 		}
 		public override bool Equals(object obj)
@@ -140,11 +141,11 @@ namespace CalteLix
 		/// </summary>
 		public bool GetFromRow(DataRow Row)
 		{
-			this.m_HTMLName = (string)Row[StringLiterals.s_001484];
+			this.m_HTMLName = (string)Row[EmbeddedData.sm(1484)];
 			// The data name is read from a different key here than the one the XML attribute uses.
-			this.m_DbName = (string)Row[StringLiterals.s_001517];
-			this.m_ID = (int)Row[StringLiterals.s_001529];
-			string typeName = (string)Row[StringLiterals.s_001461];
+			this.m_DbName = (string)Row[EmbeddedData.sm(1517)];
+			this.m_ID = (int)Row[EmbeddedData.sm(1529)];
+			string typeName = (string)Row[EmbeddedData.sm(1461)];
 			if (typeName == CFieldMapping.T_FIELD_TYPE.BUTTON.ToString())
 			{
 				this.m_Type = CFieldMapping.T_FIELD_TYPE.BUTTON;
@@ -185,9 +186,9 @@ namespace CalteLix
 		/// </summary>
 		public bool AddToRow(DataRow Row)
 		{
-			Row[StringLiterals.s_001461] = this.m_Type.ToString();
-			Row[StringLiterals.s_001484] = this.m_HTMLName;
-			Row[StringLiterals.s_001517] = this.m_DbName;
+			Row[EmbeddedData.sm(1461)] = this.m_Type.ToString();
+			Row[EmbeddedData.sm(1484)] = this.m_HTMLName;
+			Row[EmbeddedData.sm(1517)] = this.m_DbName;
 			return true;
 		}
 		public void SetID(int ID)

@@ -233,7 +233,7 @@ namespace CalteLix
                     CSimpleXmlElement NewFieldMapping;
                     // Each mapping writes its own fields into a fresh FieldMapping child, and
                     // CFieldMapping.AddToData decides that child's layout.
-                    NewFieldMapping = FieldMappingsElement.AddElement("FieldMapping");
+                    NewFieldMapping = FieldMappingsElement.AddChildElement("FieldMapping");
                     fm.AddToData(NewFieldMapping);
                 }
             }
@@ -251,7 +251,7 @@ namespace CalteLix
                 // any list a caller passed in through the FieldMappings setter.
                 this.FieldMappings.Clear();
                 // Children are matched by the FieldMapping tag, the same tag AddToData writes.
-                List<CSimpleXmlElement> FieldMappings = FieldMappingsElement.FindAllSimpleXmlElements("FieldMapping");
+                List<CSimpleXmlElement> FieldMappings = FieldMappingsElement.GetSimpleXmlElements("FieldMapping");
                 if (FieldMappings != null)
                 {
                     // Duplicates are kept: two FieldMapping children with identical fields become

@@ -1,7 +1,7 @@
 /*
  * Fills a WebBrowser page's form from stored values, driven by the field mappings of a
  * CPageWithFields. Each mapping names a page element and a field type, and its stored value comes
- * from InterfaceDataValues through the mapping's index string. FillFields is the main entry: it
+ * from InterfaceDataValues through the mapping's data field name. FillFields is the main entry: it
  * writes text and checkbox values, clicks radio buttons and, for category drop-downs, parses the
  * options into name paths and matches them against preferred paths and keywords. The parsed list
  * is kept in m_Categories, so ChoiceForValue only sees what the most recent GetFormCategories call
@@ -231,8 +231,8 @@ namespace CalteLix
         /// <summary>
         /// Returns the index in Choices of the best exact match to a preferred path, or -1. It also
         /// fills PossibleChoices with exact and keyword matches, each stamped with its position in
-        /// ListIndex. Preferred paths come from the stored data through Map.IndexString, and
-        /// keywords come from GetKeywordsExtended.
+        /// Index. Preferred paths come from the stored data through Map.DataFieldName, and
+        /// keywords come from Keywords.
         /// </summary>
         private int MatchCategories(List<CComboChoice> Choices, CFieldMapping Map, out List<CComboChoice> PossibleChoices)
         {
@@ -241,7 +241,7 @@ namespace CalteLix
             List<String> KeyWords = null;
             if (m_DataValues != null)
             {
-                KeyWords = m_DataValues.GetKeywordsExtended();
+                KeyWords = m_DataValues.Keywords();
             }
             bool AFoundOne = false;
 
@@ -251,7 +251,7 @@ namespace CalteLix
                 {
                     // Each entry is an ArrayList of names, one path per entry, compared level by
                     // level with a choice's StringList.
-                    ArrayList PreferredChoices = m_DataValues.GetChoicesFromIndexString(Map.IndexString);   //first priority
+                    ArrayList PreferredChoices = m_DataValues.CategoryChoiceForName(Map.DataFieldName);   //first priority
 
                     //pick the 'best' one
                     if (PreferredChoices != null)
@@ -275,12 +275,12 @@ namespace CalteLix
                                     BetterChoice = false;
                                     // An exact match needs the same path length and every level
                                     // equal, ignoring case.
-                                    if (TheCats.Count == CatChoice.StringList.Count)
+                                    if (TheCats.Count == CatChoice.Names.Count)
                                     {
                                         BetterChoice = true;
                                         for (Int32 i = 0; i < TheCats.Count; i++)
                                         {
-                                            if (!((String)CatChoice.StringList[i]).ToLower().Equals(((String)TheCats[i]).ToLower()))
+                                            if (!((String)CatChoice.Names[i]).ToLower().Equals(((String)TheCats[i]).ToLower()))
                                             {
                                                 BetterChoice = false;
                                                 break;
@@ -290,25 +290,25 @@ namespace CalteLix
 
                                     if (BetterChoice == true)
                                     {
-                                        CatChoice.ListIndex = Choice;
+                                        CatChoice.Index = Choice;
                                         AddHelper(PossibleChoices, CatChoice);
                                         // Among exact matches the longest path wins, and ties keep
                                         // the earlier one because the test is strictly greater:
                                         // matches at index 3 (length 2) and then 7 (length 2) keep
                                         // 3.
-                                        if (ChoiceToSelect == -1 || Choices[Choice].StringList.Count > Choices[ChoiceToSelect].StringList.Count) ChoiceToSelect = Choice;
+                                        if (ChoiceToSelect == -1 || Choices[Choice].Names.Count > Choices[ChoiceToSelect].Names.Count) ChoiceToSelect = Choice;
                                     }
                                     else if (KeyWords != null)
                                     {
                                         // Non-matching choices are still offered when their last
                                         // level contains a keyword; the level is lowercased, while
                                         // each keyword is used exactly as returned.
-                                        String TheString = ((String)CatChoice.StringList[CatChoice.StringList.Count - 1]).ToLower();
+                                        String TheString = ((String)CatChoice.Names[CatChoice.Names.Count - 1]).ToLower();
                                         foreach (String AWord in KeyWords)
                                         {
                                             if (TheString.Contains(AWord))
                                             {
-                                                CatChoice.ListIndex = Choice;
+                                                CatChoice.Index = Choice;
                                                 AddHelper(PossibleChoices, CatChoice);
                                                 break;
                                             }
@@ -322,7 +322,7 @@ namespace CalteLix
                         {
                             // The winner's Value goes into the category element's list_index
                             // attribute, the same attribute SelectCategory writes.
-                            HtmlElement CategoryElement = m_WebBrowser.Document.GetElementById(Map.IDString);
+                            HtmlElement CategoryElement = m_WebBrowser.Document.GetElementById(Map.HTMLFieldName);
                             if (CategoryElement != null)
                             {
                                 CategoryElement.SetAttribute("list_index", Choices[ChoiceToSelect].Value);
@@ -342,17 +342,17 @@ namespace CalteLix
                             // A base category is one not followed by a deeper entry, or the last
                             // entry. For [arts], [arts,music], [arts,film], index 0 fails (1 < 2),
                             // index 1 passes (2 >= 2) and index 2 passes as the last.
-                            if ((Index < Choices.Count - 1 && CatChoice.StringList.Count >= Choices[Index + 1].StringList.Count) || Index == (Choices.Count - 1))
+                            if ((Index < Choices.Count - 1 && CatChoice.Names.Count >= Choices[Index + 1].Names.Count) || Index == (Choices.Count - 1))
                             {
                                 //this is a 'base' category
                                 if (KeyWords != null)
                                 {
-                                    String TheString = ((String)CatChoice.StringList[CatChoice.StringList.Count - 1]).ToLower();
+                                    String TheString = ((String)CatChoice.Names[CatChoice.Names.Count - 1]).ToLower();
                                     foreach (String AWord in KeyWords)
                                     {
                                         if (TheString.Contains(AWord))
                                         {
-                                            CatChoice.ListIndex = Index;
+                                            CatChoice.Index = Index;
                                             AddHelper(PossibleChoices, CatChoice);
                                             break;
                                         }
@@ -378,13 +378,13 @@ namespace CalteLix
             List<CComboChoice> TheChoiceList = null;
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        if (Map.Field == CFieldMapping.T_FIELD_TYPE.CATEGORY)
+                        if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.CATEGORY)
                         {
-                            TheChoiceList = GetFormCategories(m_WebBrowser, Map.IDString);
+                            TheChoiceList = GetFormCategories(m_WebBrowser, Map.HTMLFieldName);
                             if (TheChoiceList != null && TheChoiceList.Count > 0) break;
                         }
                     }
@@ -402,13 +402,13 @@ namespace CalteLix
         {
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        if (Map.Field == CFieldMapping.T_FIELD_TYPE.CATEGORY)
+                        if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.CATEGORY)
                         {
-                            HtmlElement CategoryElement = m_WebBrowser.Document.GetElementById(Map.IDString);
+                            HtmlElement CategoryElement = m_WebBrowser.Document.GetElementById(Map.HTMLFieldName);
                             if (CategoryElement == null)
                             {
                                 break;
@@ -429,11 +429,11 @@ namespace CalteLix
         {
             HtmlElementCollection TheInputs = m_WebBrowser.Document.GetElementsByTagName("INPUT");
 
-            foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+            foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
             {
-                if (Map.Field == CFieldMapping.T_FIELD_TYPE.BUTTON)
+                if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.BUTTON)
                 {
-                    HtmlElement SubmitButton = m_WebBrowser.Document.GetElementById(Map.IDString);
+                    HtmlElement SubmitButton = m_WebBrowser.Document.GetElementById(Map.HTMLFieldName);
                     if (SubmitButton != null) return true;
                 }
             }
@@ -473,19 +473,19 @@ namespace CalteLix
 
         /// <summary>
         /// Looks up CAPTCHA_TEXTBOX mappings by element id, while SetCaptchaText finds the same
-        /// IDString by element name.
+        /// HTMLFieldName by element name.
         /// </summary>
         public Boolean HasCaptchaTextBox()
         {
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        if (Map.Field == CFieldMapping.T_FIELD_TYPE.CAPTCHA_TEXTBOX)
+                        if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.CAPTCHA_TEXTBOX)
                         {
-                            HtmlElement CaptchaTextBox = m_WebBrowser.Document.GetElementById(Map.IDString);
+                            HtmlElement CaptchaTextBox = m_WebBrowser.Document.GetElementById(Map.HTMLFieldName);
                             if (CaptchaTextBox != null) return true;
                         }
                     }
@@ -512,13 +512,13 @@ namespace CalteLix
         {
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        if (Map.Field == CFieldMapping.T_FIELD_TYPE.CAPTCHA_TEXTBOX)
+                        if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.CAPTCHA_TEXTBOX)
                         {
-                            HtmlElementCollection TextBoxes = m_WebBrowser.Document.All.GetElementsByName(Map.IDString);
+                            HtmlElementCollection TextBoxes = m_WebBrowser.Document.All.GetElementsByName(Map.HTMLFieldName);
                             if (TextBoxes != null && TextBoxes.Count > 0)
                             {
                                 for (int I = 0; I < TextBoxes.Count; I++)
@@ -551,17 +551,17 @@ namespace CalteLix
 
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        switch (Map.Field)
+                        switch (Map.FieldType)
                         {
                             case CFieldMapping.T_FIELD_TYPE.TEXT:
                                 // Every element with the mapped name gets the same stored value; a
                                 // null value leaves the element as it is, and exceptions on single
                                 // elements are swallowed.
-                                HtmlElementCollection TextNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.IDString);
+                                HtmlElementCollection TextNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.HTMLFieldName);
                                 if (TextNameCollection != null)
                                 {
                                     if (TextNameCollection.Count > 0)
@@ -571,7 +571,7 @@ namespace CalteLix
                                             try
                                             {
                                                 HtmlElement TheTextElement = TextNameCollection[I];
-                                                String TheValue = m_DataValues.GetValueFromIndexString(Map.IndexString);
+                                                String TheValue = m_DataValues.ValueForName(Map.DataFieldName);
                                                 if (TheValue != null)
                                                 {
                                                     TheTextElement.InnerText = TheValue;
@@ -585,7 +585,7 @@ namespace CalteLix
                                 }
                                 break;
                             case CFieldMapping.T_FIELD_TYPE.CHECKBOX:
-                                HtmlElementCollection CheckNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.IDString);
+                                HtmlElementCollection CheckNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.HTMLFieldName);
                                 if (CheckNameCollection != null)
                                 {
                                     if (CheckNameCollection.Count > 0)
@@ -593,7 +593,7 @@ namespace CalteLix
                                         // Only the first element with the name is touched, and the
                                         // stored value string is written as its checked attribute.
                                         HtmlElement CheckBox = CheckNameCollection[0];
-                                        String TheValue = m_DataValues.GetValueFromIndexString(Map.IndexString);
+                                        String TheValue = m_DataValues.ValueForName(Map.DataFieldName);
                                         if (TheValue != null)
                                         {
                                             CheckBox.SetAttribute("checked", TheValue);
@@ -610,7 +610,7 @@ namespace CalteLix
                                     foreach (HtmlElement RadioButton in RadioNameCollection)
                                     {
                                         String InputName = RadioButton.GetAttribute("name").ToLower();
-                                        if (InputName == Map.IDString.ToLower())
+                                        if (InputName == Map.HTMLFieldName.ToLower())
                                         {
                                             RadioButton.InvokeMember("click");
                                             break;
@@ -624,7 +624,7 @@ namespace CalteLix
                                 // and overwrites both out lists.
                                 if (ChoiceToSelect == -1)
                                 {
-                                    List<CComboChoice> Choices = GetFormCategories(m_WebBrowser, Map.IDString);
+                                    List<CComboChoice> Choices = GetFormCategories(m_WebBrowser, Map.HTMLFieldName);
                                     TheChoiceList = Choices;
                                     ChoiceToSelect = MatchCategories(Choices, Map, out PossibleChoices);
                                 }
@@ -646,14 +646,14 @@ namespace CalteLix
         {
             if (m_PageWithFields != null)
             {
-                if (m_PageWithFields.GetFormMapping() != null)
+                if (m_PageWithFields.FieldMappings != null)
                 {
-                    foreach (CFieldMapping Map in m_PageWithFields.GetFormMapping().FieldMapArray)
+                    foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
                     {
-                        CFieldMapping.T_FIELD_TYPE FieldType = Map.Field;
+                        CFieldMapping.T_FIELD_TYPE FieldType = Map.FieldType;
                         if (FieldType == CFieldMapping.T_FIELD_TYPE.TEXT)
                         {
-                            HtmlElementCollection TextNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.IDString);
+                            HtmlElementCollection TextNameCollection = m_WebBrowser.Document.All.GetElementsByName(Map.HTMLFieldName);
                             if (TextNameCollection != null)
                             {
                                 if (TextNameCollection.Count > 0)
@@ -663,7 +663,7 @@ namespace CalteLix
                                         try
                                         {
                                             HtmlElement TheTextElement = TextNameCollection[I];
-                                            String TheValue = m_DataValues.GetValueFromIndexString(Map.IndexString);
+                                            String TheValue = m_DataValues.ValueForName(Map.DataFieldName);
                                             if (TheValue != null)
                                             {
                                                 TheTextElement.InnerText = TheValue;

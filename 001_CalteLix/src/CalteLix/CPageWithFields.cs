@@ -32,7 +32,7 @@ namespace CalteLix
             {
                 // IMPORTANT: NEVER change "FieldMappings" to something else.  This name is used 
                 // to find this element as a child when reading.
-                TorbeTor.CSimpleXmlElement FieldMappingsElement = PageWithFieldsElement.AddElement("FieldMappings");
+                TorbeTor.CSimpleXmlElement FieldMappingsElement = PageWithFieldsElement.AddChildElement("FieldMappings");
                 // The mappings serialize themselves into the child element, and ReadFromData finds
                 // that element again by the same name.
                 m_FieldMappings.AddToData(FieldMappingsElement);
@@ -45,7 +45,7 @@ namespace CalteLix
             {
                 // IMPORTANT: NEVER change "FieldMappings" to something else.  This name is used 
                 // to find this element as a child when reading.
-                m_FieldMappings.ReadFromData(PageWithFieldsElement.GetFirstChildElementByName("FieldMappings"));
+                m_FieldMappings.ReadFromData(PageWithFieldsElement.GetSimpleXmlElement("FieldMappings"));
             }
         }
         // Function to see if two CPageWithFields objects are equal by comparing their field mappings.
@@ -79,15 +79,15 @@ namespace CalteLix
             }
 
             // Return true if the fields match:
-            if (m_FieldMappings.Count != p.m_FieldMappings.Count)
+            if (m_FieldMappings.FieldMappings.Count != p.m_FieldMappings.FieldMappings.Count)
             {
                 return false;
             }
             // Mappings are compared pairwise by index with their own Equals. Example: pages with
             // a, b and with b, a are unequal.
-            for (int i = 0; i < m_FieldMappings.Count; i++)
+            for (int i = 0; i < m_FieldMappings.FieldMappings.Count; i++)
             {
-                if (!(m_FieldMappings[i].Equals(p.m_FieldMappings[i])))
+                if (!(m_FieldMappings.FieldMappings[i].Equals(p.m_FieldMappings.FieldMappings[i])))
                 {
                     return false;
                 }
@@ -118,13 +118,13 @@ namespace CalteLix
             }
 
             // Return true if the fields match:
-            if (m_FieldMappings.Count != p.m_FieldMappings.Count)
+            if (m_FieldMappings.FieldMappings.Count != p.m_FieldMappings.FieldMappings.Count)
             {
                 return false;
             }
-            for (int i = 0; i < m_FieldMappings.Count; i++)
+            for (int i = 0; i < m_FieldMappings.FieldMappings.Count; i++)
             {
-                if (!(m_FieldMappings[i].Equals(p.m_FieldMappings[i])))
+                if (!(m_FieldMappings.FieldMappings[i].Equals(p.m_FieldMappings.FieldMappings[i])))
                 {
                     return false;
                 }

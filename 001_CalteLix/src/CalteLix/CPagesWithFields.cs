@@ -4,6 +4,7 @@
  * be loaded before statuses are linked, because the index refers to their order in m_ThePages.
  */
 using System.Collections.Generic;
+using Core;
 
 namespace CalteLix
 {
@@ -35,7 +36,7 @@ namespace CalteLix
 			{
 				foreach (CPageWithFields current in this.m_ThePages)
 				{
-					TorbeTor.CSimpleXmlElement newElement = Pages.GetNewElement(StringLiterals.s_001511);
+					TorbeTor.CSimpleXmlElement newElement = Pages.AddChildElement(EmbeddedData.sm(1511));
 					current.AddToData(newElement);
 				}
 				this.m_DirectoryStatuses.AddToData(Pages, SaveSiteRelatedData);
@@ -46,15 +47,15 @@ namespace CalteLix
 			// Both collections are cleared first, so a null Pages leaves them empty instead of
 			// keeping old data.
 			this.m_ThePages.Clear();
-			this.m_DirectoryStatuses.GetArray().Clear();
+			this.m_DirectoryStatuses.Statuses.Clear();
 			if (Pages != null)
 			{
-				List<TorbeTor.CSimpleXmlElement> namedElements = Pages.GetNamedElements(StringLiterals.s_001511);
+				List<TorbeTor.CSimpleXmlElement> namedElements = Pages.GetSimpleXmlElements(EmbeddedData.sm(1511));
 				if (namedElements != null)
 				{
 					foreach (TorbeTor.CSimpleXmlElement current in namedElements)
 					{
-						CPageWithFields item = CObjectPool.PageWithFieldForPool();
+						CPageWithFields item = new CPageWithFields();
 						item.ReadFromData(current);
 						this.m_ThePages.Add(item);
 					}
@@ -62,18 +63,18 @@ namespace CalteLix
 				this.m_DirectoryStatuses.ReadFromData(Pages);
 				if (this.m_ThePages.Count != 0)
 				{
-					foreach (CDirectoryStatus current2 in this.m_DirectoryStatuses.GetArray())
+					foreach (CDirectoryStatus current2 in this.m_DirectoryStatuses.Statuses)
 					{
-						int pageIndex = current2.GetPageIndex();
+						int pageIndex = current2.PageIndex;
 						// An out-of-range index falls back to the first page: with 3 pages, an
 						// index of -1 or 3 uses page 0. With no pages, no status is linked.
 						if (pageIndex < 0 || pageIndex > this.m_ThePages.Count - 1)
 						{
-							current2.SetPageFields(this.m_ThePages[0]);
+							current2.PageFields = this.m_ThePages[0];
 						}
 						else
 						{
-							current2.SetPageFields(this.m_ThePages[pageIndex]);
+							current2.PageFields = this.m_ThePages[pageIndex];
 						}
 					}
 				}

@@ -45,6 +45,8 @@ namespace CalteLix
         ArrayList m_Descriptions = new ArrayList();
         string m_Name = "";
         string m_Email = "";
+        string m_Phone = "";
+        string m_PhoneExtension = "";
         ArrayList m_Categories = new ArrayList();
         string m_Reciprocal = "";
         /// <summary>
@@ -182,6 +184,18 @@ namespace CalteLix
             set { m_Email = value; }
         }
 
+        // The site contact's phone number and extension
+        public string Phone
+        {
+            get { return m_Phone; }
+            set { m_Phone = value; }
+        }
+        public string PhoneExtension
+        {
+            get { return m_PhoneExtension; }
+            set { m_PhoneExtension = value; }
+        }
+
         // The list of categories for the site. Each "top-level" category item in this ArrayList contains
         // another ArrayList containing the "deep" categories for the top-level item.
         // For example, a site with a category of "News -> Websites -> Blogs" would have an ArrayList 
@@ -297,7 +311,7 @@ namespace CalteLix
             if (ParentElement != null)
             {
                 // Add the titles
-                TorbeTor.CSimpleXmlElement TitlesElement = ParentElement.AddElement("Titles");
+                TorbeTor.CSimpleXmlElement TitlesElement = ParentElement.AddChildElement("Titles");
 
                 // Each title becomes a Title child in list order; ReadFromData fetches them by
                 // that name and index.
@@ -305,41 +319,46 @@ namespace CalteLix
                 {
                     foreach (string Title in m_Titles)
                     {
-                        TorbeTor.CSimpleXmlElement TitleElement = TitlesElement.AddElement("Title",
+                        TorbeTor.CSimpleXmlElement TitleElement = TitlesElement.AddChildElement("Title",
                             Title);
                     }
                 }
 
                 // Add the URL
-                TorbeTor.CSimpleXmlElement URLElement = ParentElement.AddElement("URL",
+                TorbeTor.CSimpleXmlElement URLElement = ParentElement.AddChildElement("URL",
                     m_URL);
 
                 // Add the last save date
-                TorbeTor.CSimpleXmlElement LastSaveDateElement = ParentElement.AddElement("LastSaveDate",
+                TorbeTor.CSimpleXmlElement LastSaveDateElement = ParentElement.AddChildElement("LastSaveDate",
                     m_LastSaveDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 // Descriptions are written in the same order as the titles, so index i still pairs
                 // them after a round trip.
-                TorbeTor.CSimpleXmlElement DescriptionsElement = ParentElement.AddElement("Descriptions");
+                TorbeTor.CSimpleXmlElement DescriptionsElement = ParentElement.AddChildElement("Descriptions");
                 if (DescriptionsElement != null)
                 {
                     foreach (string Description in m_Descriptions)
                     {
-                        TorbeTor.CSimpleXmlElement DescriptionElement = DescriptionsElement.AddElement("Description", 
+                        TorbeTor.CSimpleXmlElement DescriptionElement = DescriptionsElement.AddChildElement("Description", 
                             Description);
                     }
                 }
                 // Add the name
-                TorbeTor.CSimpleXmlElement NameElement = ParentElement.AddElement("Name",
+                TorbeTor.CSimpleXmlElement NameElement = ParentElement.AddChildElement("Name",
                     m_Name);
                 // Add the email
-                TorbeTor.CSimpleXmlElement EmailElement = ParentElement.AddElement("Email",
+                TorbeTor.CSimpleXmlElement EmailElement = ParentElement.AddChildElement("Email",
                     m_Email);
+                // Add the phone number and its extension
+                TorbeTor.CSimpleXmlElement PhoneElement = ParentElement.AddChildElement("Phone",
+                    m_Phone);
+                TorbeTor.CSimpleXmlElement PhoneExtensionElement = ParentElement.AddChildElement("PhoneExtension",
+                    m_PhoneExtension);
                 // Add the "use the site's description for the meta description"
-                TorbeTor.CSimpleXmlElement UseDescriptionForMetaElement = ParentElement.AddElement("UseDescriptionForMeta",
+                TorbeTor.CSimpleXmlElement UseDescriptionForMetaElement = ParentElement.AddChildElement("UseDescriptionForMeta",
                     m_UseDescriptionForMeta ? "Yes" : "No");
                 // Add the categories 
-                TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.AddElement("Categories");
+                TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.AddChildElement("Categories");
 
                 // Each inner list becomes a SubCategory element that holds one SubCategory child
                 // per string. This is the same layout AddCategoriesToData writes. Example: the
@@ -351,57 +370,57 @@ namespace CalteLix
                     foreach (ArrayList TopLevelCategories in m_Categories)
                     {
                         // Create an element for the top-level item
-                        TorbeTor.CSimpleXmlElement TopLevelCategoryElement = CategoriesElement.AddElement("SubCategory");
+                        TorbeTor.CSimpleXmlElement TopLevelCategoryElement = CategoriesElement.AddChildElement("SubCategory");
                         if (TopLevelCategoryElement != null)
                         {
                             // Now add the "deep" categories
                             foreach (string DeepCategory in TopLevelCategories)
                             {
-                                TorbeTor.CSimpleXmlElement DeepCategoryElement = TopLevelCategoryElement.AddElement("SubCategory",
+                                TorbeTor.CSimpleXmlElement DeepCategoryElement = TopLevelCategoryElement.AddChildElement("SubCategory",
                                     DeepCategory);
                             }
                         }
                     }
                 }
                 // Add the reciprocal
-                TorbeTor.CSimpleXmlElement ReciprocalElement = ParentElement.AddElement("Reciprocal",
+                TorbeTor.CSimpleXmlElement ReciprocalElement = ParentElement.AddChildElement("Reciprocal",
                     m_Reciprocal);
                 // Add the submit limit
-                TorbeTor.CSimpleXmlElement SubmitLimitElement = ParentElement.AddElement("SubmitLimit",
+                TorbeTor.CSimpleXmlElement SubmitLimitElement = ParentElement.AddChildElement("SubmitLimit",
                     SubmitLimit.ToString());
                 // Add the daily submit limit
-                TorbeTor.CSimpleXmlElement DailySubmitLimitElement = ParentElement.AddElement("DailySubmitLimit",
+                TorbeTor.CSimpleXmlElement DailySubmitLimitElement = ParentElement.AddChildElement("DailySubmitLimit",
                     DailySubmitLimit.ToString());
                 // Add the deep category matching
-                TorbeTor.CSimpleXmlElement DeepCategoryMatchingElement = ParentElement.AddElement("DeepCategoryMatching",
+                TorbeTor.CSimpleXmlElement DeepCategoryMatchingElement = ParentElement.AddChildElement("DeepCategoryMatching",
                     DeepCategoryMatching ? "Yes" : "No");
                 // Add the random category usage
-                TorbeTor.CSimpleXmlElement RandomCategoryElement = ParentElement.AddElement("RandomCategory",
+                TorbeTor.CSimpleXmlElement RandomCategoryElement = ParentElement.AddChildElement("RandomCategory",
                     RandomCategory ? "Yes" : "No");
                 // Add the AutoSkipByDefault value
-                TorbeTor.CSimpleXmlElement AutoSkipByDefaultElement = ParentElement.AddElement("AutoSkipByDefault",
+                TorbeTor.CSimpleXmlElement AutoSkipByDefaultElement = ParentElement.AddChildElement("AutoSkipByDefault",
                     AutoSkipByDefault ? "Yes" : "No");
                 // Add the meta descriptions
-                TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.AddElement("MetaDescriptions");
+                TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.AddChildElement("MetaDescriptions");
                 // Meta descriptions are written whether UseDescriptionForMeta is Yes or No; the
                 // flag is stored next to them and does not filter them here.
                 if (MetaDescriptionsElement != null)
                 {
                     foreach (string MetaDescription in m_MetaDescriptions)
                     {
-                        TorbeTor.CSimpleXmlElement MetaDescriptionElement = MetaDescriptionsElement.AddElement("MetaDescription",
+                        TorbeTor.CSimpleXmlElement MetaDescriptionElement = MetaDescriptionsElement.AddChildElement("MetaDescription",
                             MetaDescription);
                     }
                 }
                 // Add the keywords 
-                TorbeTor.CSimpleXmlElement KeywordsElement = ParentElement.AddElement("Keywords",
+                TorbeTor.CSimpleXmlElement KeywordsElement = ParentElement.AddChildElement("Keywords",
                     m_Keywords);
                 // Add the negative keywords
-                TorbeTor.CSimpleXmlElement NegativeKeywordsElement = ParentElement.AddElement("NegativeKeywords",
+                TorbeTor.CSimpleXmlElement NegativeKeywordsElement = ParentElement.AddChildElement("NegativeKeywords",
                     m_NegativeKeywords);
 
                 // Add the submit records
-                TorbeTor.CSimpleXmlElement SubmitRecordsElement = ParentElement.AddElement("SubmitRecords");
+                TorbeTor.CSimpleXmlElement SubmitRecordsElement = ParentElement.AddChildElement("SubmitRecords");
                 // The submission history is nested under SubmitRecords and written by the records
                 // collection itself; ReadFromData looks for this element before the older
                 // AlreadySubmitted form.
@@ -416,7 +435,7 @@ namespace CalteLix
         public bool SaveCategoriesToFile(string FileName)
         {
             // Create the element that holds the categories
-            TorbeTor.CSimpleXmlElement CategoriesElement = CSimpleXml.GetNewElementOrRoot("Categories");
+            TorbeTor.CSimpleXmlElement CategoriesElement = new TorbeTor.CSimpleXmlElement("Categories");
             // The Categories element becomes the root of the written file and uses the same nested
             // SubCategory layout as a profile, so ReadCategoriesFromFile can load it back. A null
             // element writes nothing and returns false.
@@ -424,7 +443,7 @@ namespace CalteLix
             {
                 AddCategoriesToData(CategoriesElement);
                 // Write the file
-                return CategoriesElement.WriteToFile(FileName, true);
+                return CategoriesElement.SaveTo(FileName, true);
             }
             return false;
         }
@@ -433,7 +452,7 @@ namespace CalteLix
         public bool ReadCategoriesFromFile(string FileName)
         {
             // Open the data file
-            TorbeTor.CSimpleXmlElement DocumentData = CSimpleXml.XmlDocumentFromFile(FileName);
+            TorbeTor.CSimpleXmlElement DocumentData = CSimpleXmlElement.OpenDocument(FileName);
             // Returns false when the file cannot be loaded into an element.
             if (DocumentData != null)
             {
@@ -463,13 +482,13 @@ namespace CalteLix
                 foreach (ArrayList TopLevelCategories in m_Categories)
                 {
                     // Create an element for the top-level item
-                    TorbeTor.CSimpleXmlElement TopLevelCategoryElement = ParentElement.AddElement("SubCategory");
+                    TorbeTor.CSimpleXmlElement TopLevelCategoryElement = ParentElement.AddChildElement("SubCategory");
                     if (TopLevelCategoryElement != null)
                     {
                         // Now add the "deep" categories
                         foreach (string DeepCategory in TopLevelCategories)
                         {
-                            TorbeTor.CSimpleXmlElement DeepCategoryElement = TopLevelCategoryElement.AddElement("SubCategory",
+                            TorbeTor.CSimpleXmlElement DeepCategoryElement = TopLevelCategoryElement.AddChildElement("SubCategory",
                                 DeepCategory);
                         }
                     }
@@ -486,7 +505,7 @@ namespace CalteLix
             if (ParentElement != null)
             {
                 // Get the number of top-level categories in the root node
-                int NumTopLevelCategories = ParentElement.GetNumChildElementsByName("SubCategory");
+                int NumTopLevelCategories = ParentElement.NumberOfElements("SubCategory");
                 // Create an ArrayList to hold the categories we're going to read
                 ArrayList AdditionalCategories = new ArrayList();
                 
@@ -496,18 +515,18 @@ namespace CalteLix
                     // Create an array list to hold the "deep" categories for this top-level category
                     ArrayList DeepCategories = new ArrayList();
                     // Get the item as an element
-                    TorbeTor.CSimpleXmlElement TopLevelCategoryElement = ParentElement.GetElementByName("SubCategory", i);
+                    TorbeTor.CSimpleXmlElement TopLevelCategoryElement = ParentElement.GetSimpleXmlElement("SubCategory", i);
                     // If a top-level element cannot be fetched, an empty inner list is still
                     // added, so the result always has NumTopLevelCategories entries.
                     if (TopLevelCategoryElement != null)
                     {
                         // Get the number of "deep" categories
-                        int NumDeepCategories = TopLevelCategoryElement.GetNumChildElementsByName("SubCategory");
+                        int NumDeepCategories = TopLevelCategoryElement.NumberOfElements("SubCategory");
                         // Read each one
                         for (int j = 0; j < NumDeepCategories; j++)
                         {
                             // Get the category string
-                            string DeepCategory = TopLevelCategoryElement.GetElementValueByName("SubCategory", j).Trim();
+                            string DeepCategory = TopLevelCategoryElement.GetElement("SubCategory", j).Trim();
                             // And add it to the ArrayList
                             DeepCategories.Add(DeepCategory);
                         }
@@ -529,28 +548,28 @@ namespace CalteLix
                 // Clear the current titles
                 m_Titles.Clear();
                 // Get the title
-                TorbeTor.CSimpleXmlElement TitlesElement = ParentElement.GetFirstChildElementByName("Titles");
+                TorbeTor.CSimpleXmlElement TitlesElement = ParentElement.GetSimpleXmlElement("Titles");
                 // See how many titles there are in the XmlElement
                 int NumTitlesRead = 0;
                 if (TitlesElement != null)
                 {
                     // NumTitlesRead is kept for the alignment step below, which compares it with
                     // the number of descriptions read.
-                    NumTitlesRead = TitlesElement.GetNumChildElementsByName("Title");
+                    NumTitlesRead = TitlesElement.NumberOfElements("Title");
                     // Read each one
                     for (int i = 0; i < NumTitlesRead; i++)
                     {
                         // Get the title string
-                        string Title = TitlesElement.GetElementValueByName("Title", i).Trim();
+                        string Title = TitlesElement.GetElement("Title", i).Trim();
                         // And add it to the vector
                         m_Titles.Add(Title);
                     }
                 }
 
                 // Get the URL
-                m_URL = ParentElement.GetElementValueByName("URL", "");
+                m_URL = ParentElement.GetElement("URL", "");
                 // Get the last save date
-                string LastSaveDateString = ParentElement.GetElementValueByName("LastSaveDate", "");
+                string LastSaveDateString = ParentElement.GetElement("LastSaveDate", "");
                 // A missing date and one that fails to parse both fall back to the current time,
                 // not to the date set at construction.
                 if (LastSaveDateString != "")
@@ -574,19 +593,19 @@ namespace CalteLix
                 }
 
                 // Get the description
-                TorbeTor.CSimpleXmlElement DescriptionsElement = ParentElement.GetFirstChildElementByName("Descriptions");
+                TorbeTor.CSimpleXmlElement DescriptionsElement = ParentElement.GetSimpleXmlElement("Descriptions");
                 // Stays 0 when there is no Descriptions element, and the padding below treats that
                 // as having no descriptions.
                 int NumDescriptionsRead = 0;
                 if (DescriptionsElement != null)
                 {
-                    NumDescriptionsRead = DescriptionsElement.GetNumChildElementsByName("Description");
+                    NumDescriptionsRead = DescriptionsElement.NumberOfElements("Description");
 
                     // Read each one
                     for (int j = 0; j < NumDescriptionsRead; j++)
                     {
                         // Get the description string
-                        string Description = DescriptionsElement.GetElementValueByName("Description", j).Trim();
+                        string Description = DescriptionsElement.GetElement("Description", j).Trim();
                         // And add it to the vector
                         m_Descriptions.Add(Description);
                     }
@@ -626,38 +645,41 @@ namespace CalteLix
                 }
 
                 // Get the name
-                m_Name = ParentElement.GetElementValueByName("Name", "");
+                m_Name = ParentElement.GetElement("Name", "");
                 // Get the email
-                m_Email = ParentElement.GetElementValueByName("Email", "");
+                m_Email = ParentElement.GetElement("Email", "");
+                // Get the phone number and its extension
+                m_Phone = ParentElement.GetElement("Phone", "");
+                m_PhoneExtension = ParentElement.GetElement("PhoneExtension", "");
                 // Get the "use the site's description for the meta description" setting
-                string m_DescFlag = ParentElement.GetElementValueByName("UseDescriptionForMeta", "No");
+                string m_DescFlag = ParentElement.GetElement("UseDescriptionForMeta", "No");
                 // Only the exact text Yes turns the flag on; the No default covers a missing
                 // element.
                 m_UseDescriptionForMeta = (m_DescFlag == "Yes");
                 // Read the categories
-                TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.GetFirstChildElementByName("Categories");
+                TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.GetSimpleXmlElement("Categories");
                 // Uses the same nested SubCategory parsing as ReadCategoriesFromData, but the
                 // inner lists go straight into m_Categories.
                 if (CategoriesElement != null)
                 {
                     // Get the number of top-level categories in the root node
-                    int NumTopLevelCategories = CategoriesElement.GetNumChildElementsByName("SubCategory");
+                    int NumTopLevelCategories = CategoriesElement.NumberOfElements("SubCategory");
                     // Read each top-level category
                     for (int i = 0; i < NumTopLevelCategories; i++)
                     {
                         // Create an array list to hold the "deep" categories for this top-level category
                         ArrayList DeepCategories = new ArrayList();
                         // Get the item as an element
-                        TorbeTor.CSimpleXmlElement TopLevelCategoryElement = CategoriesElement.GetElementByName("SubCategory", i);
+                        TorbeTor.CSimpleXmlElement TopLevelCategoryElement = CategoriesElement.GetSimpleXmlElement("SubCategory", i);
                         if (TopLevelCategoryElement != null)
                         {
                             // Get the number of "deep" categories
-                            int NumDeepCategories = TopLevelCategoryElement.GetNumChildElementsByName("SubCategory");
+                            int NumDeepCategories = TopLevelCategoryElement.NumberOfElements("SubCategory");
                             // Read each one
                             for (int j = 0; j < NumDeepCategories; j++)
                             {
                                 // Get the category string
-                                string DeepCategory = TopLevelCategoryElement.GetElementValueByName("SubCategory", j).Trim();
+                                string DeepCategory = TopLevelCategoryElement.GetElement("SubCategory", j).Trim();
                                 // And add it to the ArrayList
                                 DeepCategories.Add(DeepCategory);
                             }
@@ -667,43 +689,43 @@ namespace CalteLix
                     }
                 }
                 // Get the reciprocal link address
-                m_Reciprocal = ParentElement.GetElementValueByName("Reciprocal", "");
+                m_Reciprocal = ParentElement.GetElement("Reciprocal", "");
 
                 // Get the directory settings
-                SubmitLimit = (int) ParentElement.GetElementValueByName("SubmitLimit", -1);
+                SubmitLimit = (int) ParentElement.GetElementAsInt("SubmitLimit", -1);
                 // Both limits fall back to -1 when their element is absent, and the value returned
                 // for the numeric default is cast to int.
-                DailySubmitLimit = (int) ParentElement.GetElementValueByName("DailySubmitLimit", -1);
+                DailySubmitLimit = (int) ParentElement.GetElementAsInt("DailySubmitLimit", -1);
                 // These flags count only the exact text Yes as true. A missing element or any
                 // other text, such as yes or True, gives false.
-                DeepCategoryMatching = ParentElement.GetElementValueByName("DeepCategoryMatching", "No").Equals("Yes");
-                RandomCategory = ParentElement.GetElementValueByName("RandomCategory", "No").Equals("Yes");
-                AutoSkipByDefault = ParentElement.GetElementValueByName("AutoSkipByDefault", "No").Equals("Yes");
+                DeepCategoryMatching = ParentElement.GetElement("DeepCategoryMatching", "No").Equals("Yes");
+                RandomCategory = ParentElement.GetElement("RandomCategory", "No").Equals("Yes");
+                AutoSkipByDefault = ParentElement.GetElement("AutoSkipByDefault", "No").Equals("Yes");
 
                 // Get the meta description
-                TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.GetFirstChildElementByName("MetaDescriptions");
+                TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.GetSimpleXmlElement("MetaDescriptions");
                 // When there is no MetaDescriptions element, the list is left as it is.
                 if (MetaDescriptionsElement != null)
                 {
-                    int NumMetaDescriptionsRead = MetaDescriptionsElement.GetNumChildElementsByName("MetaDescription");
+                    int NumMetaDescriptionsRead = MetaDescriptionsElement.NumberOfElements("MetaDescription");
 
                     // Read each one
                     for (int j = 0; j < NumMetaDescriptionsRead; j++)
                     {
                         // Get the meta description string
-                        string MetaDescription = MetaDescriptionsElement.GetElementValueByName("MetaDescription", j).Trim();
+                        string MetaDescription = MetaDescriptionsElement.GetElement("MetaDescription", j).Trim();
                         // And add it to the vector
                         m_MetaDescriptions.Add(MetaDescription);
                     }
                 }
 
                 // Get the keywords
-                m_Keywords = ParentElement.GetElementValueByName("Keywords", "");
+                m_Keywords = ParentElement.GetElement("Keywords", "");
                 // Get the negative keywords
-                m_NegativeKeywords = ParentElement.GetElementValueByName("NegativeKeywords", "");
+                m_NegativeKeywords = ParentElement.GetElement("NegativeKeywords", "");
 
                 // Get the submit records
-                TorbeTor.CSimpleXmlElement SubmitRecordsElement = ParentElement.GetFirstChildElementByName("SubmitRecords");
+                TorbeTor.CSimpleXmlElement SubmitRecordsElement = ParentElement.GetSimpleXmlElement("SubmitRecords");
                 // SubmitRecords takes precedence; the AlreadySubmitted list is read only when
                 // SubmitRecords is absent.
                 if (SubmitRecordsElement != null)
@@ -714,17 +736,17 @@ namespace CalteLix
                 {
                     // Each SubmittedSite URL becomes a new record with status SUCCEEDED, so those
                     // directories appear in the history as successful submissions.
-                    TorbeTor.CSimpleXmlElement AlreadySubmittedElement = ParentElement.GetFirstChildElementByName("AlreadySubmitted");
+                    TorbeTor.CSimpleXmlElement AlreadySubmittedElement = ParentElement.GetSimpleXmlElement("AlreadySubmitted");
                     if (AlreadySubmittedElement != null)
                     {
                         // Create a successful CDirectorySubmitRecord for each site we've already submitted to.
-                        int NumAlreadySubmittedSites = AlreadySubmittedElement.GetNumChildElementsByName("SubmittedSite");
+                        int NumAlreadySubmittedSites = AlreadySubmittedElement.NumberOfElements("SubmittedSite");
                         for (int i = 0; i < NumAlreadySubmittedSites; i++)
                         {
-                            string SubmitSiteURL = AlreadySubmittedElement.GetElementValueByName("SubmittedSite", i);
+                            string SubmitSiteURL = AlreadySubmittedElement.GetElement("SubmittedSite", i);
                             CDirectorySubmitRecord NewDirectorySubmitRecord = new CDirectorySubmitRecord();
                             NewDirectorySubmitRecord.URL = SubmitSiteURL;
-                            NewDirectorySubmitRecord.SubmitStatus = CDirectoryStatus.T_DIRECTORY_STATUS.SUCCEEDED;
+                            NewDirectorySubmitRecord.Status = CDirectoryStatus.T_DIRECTORY_STATUS.SUCCEEDED;
                             m_DirectorySubmitRecords.Add(NewDirectorySubmitRecord);
                         }
                     }

@@ -9,10 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using PelviMexFileUtilities;
-using PelviMexStatusUtilities;
-using PelviMexThreadUtilities;
-using PelviMexStringUtilities;
 using System.Windows.Forms;
 
 namespace CalteLix
@@ -184,7 +180,7 @@ namespace CalteLix
                     break;
                 }
                 bool FoundAvailableDirectory = false;
-                foreach (CDirectoryStatus Directory in Directories.DirectoryStatuses)
+                foreach (CDirectoryStatus Directory in Directories.Statuses)
                 {
                     if ((Directory != null) &&
                         (Directory.Status == CDirectoryStatus.T_DIRECTORY_STATUS.NOT_VISITED))
@@ -210,7 +206,7 @@ namespace CalteLix
         /// </summary>
         public bool AnyPagesLeft()
         {
-            foreach (CDirectoryStatus Directory in Directories.DirectoryStatuses)
+            foreach (CDirectoryStatus Directory in Directories.Statuses)
             {
                 if (Directory != null)
                 {

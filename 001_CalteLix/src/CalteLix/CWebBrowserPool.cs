@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Core;
 
 namespace CalteLix
 {
@@ -221,7 +222,7 @@ namespace CalteLix
 				this.m_Browser.ProgressChanged -= new WebBrowserProgressChangedEventHandler(this.BrowserProgressChanged);
 				try
 				{
-					this.m_Browser.Navigate(this.m_Directory.GetURL());
+					this.m_Browser.Navigate(this.m_Directory.URL);
 				}
 				catch (System.Exception)
 				{
@@ -232,7 +233,7 @@ namespace CalteLix
 					this.m_Browser.Dispose();
 					this.m_Browser = new WebBrowser();
 					this.m_Browser.ScriptErrorsSuppressed = true;
-					this.m_Browser.Navigate(this.m_Directory.GetURL());
+					this.m_Browser.Navigate(this.m_Directory.URL);
 				}
 				this.m_Browser.NewWindow += new System.ComponentModel.CancelEventHandler(this.NewWindowHandler);
 				this.m_Browser.Navigating += new WebBrowserNavigatingEventHandler(this.NavigatingHandler);
@@ -250,7 +251,7 @@ namespace CalteLix
 				{
 					if (PageHTML != "")
 					{
-						int errorIndex = PageHTML.IndexOf(StringLiterals.s_000544);
+						int errorIndex = PageHTML.IndexOf(EmbeddedData.sm(544));
 						if (errorIndex != -1)
 						{
 							hasError = true;
@@ -426,14 +427,14 @@ namespace CalteLix
 		}
 		/// <summary>
 		/// Only the stored URL is lowercased, so URL must already be lowercase to match. Every
-		/// in-use browser must have a Directory set, because GetURL is called on it without a null
+		/// in-use browser must have a Directory set, because its URL is read without a null
 		/// check.
 		/// </summary>
 		public bool URLBeingLoaded(string URL)
 		{
 			foreach (CWebBrowserPool.T_BROWSER current in this.m_BrowsersInUse)
 			{
-				if (current.Directory.GetURL().ToLower().Equals(URL))
+				if (current.Directory.URL.ToLower().Equals(URL))
 				{
 					return true;
 				}

@@ -1,7 +1,7 @@
 /*
  * Checks directories one after another on a BackgroundWorker thread. It asks its NextURL handler
- * for each URL, loads the page through CFillForm.LoadDirectory with a PageChecker built for the
- * configured page type, and sorts the result into a T_DIRECTORY_CONDITION. Each result goes out
+ * for each URL, loads the page through PageChecker.PageFound with a PageChecker built on the
+ * page's field mappings, and sorts the result into a T_DIRECTORY_CONDITION. Each result goes out
  * through DirectoryCondition along with the tag the NextURL handler supplied and, when enabled, a
  * page rank. Both events are raised on the worker thread, so handlers that touch Windows Forms
  * controls must marshal to the UI thread. The option flags are read again for each URL.
@@ -13,6 +13,7 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Threading;
+using Core;
 
 namespace CalteLix
 {
@@ -21,7 +22,7 @@ namespace CalteLix
 		/// <summary>
 		/// FOUND_FAST is a free form whose submission is automatic, FOUND_SEMI_AUTO is a free form
 		/// that is not automatic, and PAID_RECIPROCAL is a form that is not free, all as decided in
-		/// WorkerFunc from LoadDirectory's flags.
+		/// WorkerFunc from PageFound's flags.
 		/// </summary>
 		public enum T_DIRECTORY_CONDITION
 		{
@@ -119,7 +120,7 @@ namespace CalteLix
 			}
 		}
 		/// <summary>
-		/// PageFields must not be null, because its PageType builds the PageChecker. Page-rank
+		/// PageFields must not be null, because its FieldMappings build the PageChecker. Page-rank
 		/// lookup starts off (UpdatePR false) and CaptureCaptchas starts on.
 		/// </summary>
 		public FastDirectoryChecker(CPageWithFields PageFields, int TheID, bool CheckPRForFastDirs, bool CheckPRForSlowDirs)
@@ -132,20 +133,20 @@ namespace CalteLix
 			this.m_Worker = new BackgroundWorker();
 			this.m_Worker.WorkerSupportsCancellation = true;
 			this.m_Worker.DoWork += new DoWorkEventHandler(this.WorkerFunc);
-			this.m_PageChecker = new PageChecker(this.m_PageFields.PageType);
+			this.m_PageChecker = new PageChecker(this.m_PageFields.FieldMappings);
 			this.CaptureCaptchas = true;
 		}
 		private void GetScreenCapture(string SourceFilePath, string URL)
 		{
 			if (this.CaptureCaptchas)
 			{
-				if (URL.Contains(StringLiterals.s_000311))
+				if (URL.Contains(EmbeddedData.sm(311)))
 				{
 					try
 					{
 						URL = SourceFilePath + URL;
 						HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(URL);
-						this.m_BrowserSession.SetCookies(httpWebRequest);
+						this.m_BrowserSession.AddCookiesTo(httpWebRequest);
 						HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 						if (httpWebResponse.StatusCode == HttpStatusCode.OK)
 						{
@@ -191,9 +192,9 @@ namespace CalteLix
 				{
 					if (Condition == FastDirectoryChecker.T_DIRECTORY_CONDITION.FOUND_FAST && this.m_FindPageRankForFastDirs || (Condition == FastDirectoryChecker.T_DIRECTORY_CONDITION.FOUND_NOT_FAST && this.m_FindPageRankForSlowDirs))
 					{
-						string domainName = WhiteHate.GetDomainNameFromURL(URL);
+						string domainName = TorbeTor.CUtilities.DomainName(URL);
 						// The domain gets the same fixed prefix that WorkerFunc puts on URLs.
-						domainName = StringLiterals.s_000314 + domainName;
+						domainName = EmbeddedData.sm(314) + domainName;
 						pR = SEOPowerMain.GetPageRank(domainName);
 						if (pR < 0)
 						{
@@ -255,8 +256,8 @@ namespace CalteLix
 		/// </summary>
 		private static bool IsSupportedDomainType(string DirectoryURL)
 		{
-			string domainNameFromURL = WhiteHate.GetDomainNameFromURL(DirectoryURL);
-			if (!domainNameFromURL.EndsWith(StringLiterals.s_000375) && !domainNameFromURL.EndsWith(StringLiterals.s_000952) && !domainNameFromURL.EndsWith(StringLiterals.s_000954) && !domainNameFromURL.EndsWith(StringLiterals.s_000956) && !domainNameFromURL.EndsWith(StringLiterals.s_000959) && !domainNameFromURL.EndsWith(StringLiterals.s_000962) && !domainNameFromURL.EndsWith(StringLiterals.s_000964) && !domainNameFromURL.EndsWith(StringLiterals.s_000966) && !domainNameFromURL.EndsWith(StringLiterals.s_000968) && !domainNameFromURL.EndsWith(StringLiterals.s_000970) && !domainNameFromURL.EndsWith(StringLiterals.s_000973) && !domainNameFromURL.EndsWith(StringLiterals.s_000976) && !domainNameFromURL.EndsWith(StringLiterals.s_000978) && !domainNameFromURL.EndsWith(StringLiterals.s_000980) && !domainNameFromURL.EndsWith(StringLiterals.s_000982))
+			string domainNameFromURL = TorbeTor.CUtilities.DomainName(DirectoryURL);
+			if (!domainNameFromURL.EndsWith(EmbeddedData.sm(375)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(952)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(954)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(956)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(959)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(962)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(964)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(966)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(968)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(970)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(973)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(976)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(978)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(980)) && !domainNameFromURL.EndsWith(EmbeddedData.sm(982)))
 			{
 				return false;
 			}
@@ -264,16 +265,16 @@ namespace CalteLix
 		}
 		/// <summary>
 		/// Reads the option list of the category field through m_BrowserSession, so it is called
-		/// only right after LoadDirectory has used that session. Returns true if any lowercased
+		/// only right after PageFound has used that session. Returns true if any lowercased
 		/// option name equals one of three fixed names.
 		/// </summary>
 		private bool HasBadCategory()
 		{
-			List<SelectValues.Entry> listBoxEntries = WhiteHate.GetListBoxEntries(this.m_BrowserSession, this.m_PageChecker.GetCategoryField());
+			List<SelectValues.Entry> listBoxEntries = PageChecker.CategoryChoices(this.m_BrowserSession, this.m_PageChecker.FieldMappings);
 			foreach (SelectValues.Entry current in listBoxEntries)
 			{
-				string categoryName = current.GetName().ToLower();
-				if (categoryName.Equals(StringLiterals.s_000850) || categoryName.Equals(StringLiterals.s_000858) || categoryName.Equals(StringLiterals.s_000875))
+				string categoryName = current.Label.ToLower();
+				if (categoryName.Equals(EmbeddedData.sm(850)) || categoryName.Equals(EmbeddedData.sm(858)) || categoryName.Equals(EmbeddedData.sm(875)))
 				{
 					return true;
 				}
@@ -303,9 +304,9 @@ namespace CalteLix
 					}
 					// URLs that lack the fixed prefix get it prepended, so the domain check,
 					// LoadDirectory and the reported URL all see the same form.
-					if (!directoryURLIn.StartsWith(StringLiterals.s_000314))
+					if (!directoryURLIn.StartsWith(EmbeddedData.sm(314)))
 					{
-						directoryURLIn = StringLiterals.s_000314 + directoryURLIn;
+						directoryURLIn = EmbeddedData.sm(314) + directoryURLIn;
 					}
 					// The domain check runs before any page is loaded, so an unsupported domain
 					// costs no request.
@@ -321,10 +322,10 @@ namespace CalteLix
 					bool pageTruncated;
 					bool isAutomatic;
 					string formURL;
-					// LoadDirectory reports through out flags whether the page was reached,
+					// PageFound reports through out flags whether the page was reached,
 					// whether a submission form was found, whether it is free and automatic,
 					// whether it has a captcha and whether the page was cut short.
-					bool pageFound = CFillForm.LoadDirectory(this.m_BrowserSession, this.m_PageChecker, directoryURLIn, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
+					bool pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, directoryURLIn, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
 					if (!pageFound)
 					{
 						this.DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION.NOT_FOUND, directoryURLIn, false);
@@ -369,7 +370,7 @@ namespace CalteLix
 						{
 							// With no form on the page, the PageChecker may derive another URL
 							// from it; an empty result means FOUND_NOT_FAST straight away.
-							string otherDirectoryURL = this.m_PageChecker.GetOtherDirectoryURL(directoryURLIn);
+							string otherDirectoryURL = this.m_PageChecker.DirectorySubmitPageURL(directoryURLIn);
 							if (otherDirectoryURL == "")
 							{
 								this.DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION.FOUND_NOT_FAST, directoryURLIn, false);
@@ -381,7 +382,7 @@ namespace CalteLix
 								// is made; otherwise the original URL is reported as
 								// FOUND_PAGE_TRUNCATED when the second page was cut short, and as
 								// FOUND_NOT_FAST otherwise.
-								pageFound = CFillForm.LoadDirectory(this.m_BrowserSession, this.m_PageChecker, otherDirectoryURL, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
+								pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, otherDirectoryURL, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
 								if (pageFound && formFound)
 								{
 									if (isFree)

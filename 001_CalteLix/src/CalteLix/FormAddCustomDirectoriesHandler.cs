@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TorbeTor;
 using DatabaseDirectoryStatuses;
+using Core;
 
 namespace CalteLix
 {
@@ -87,7 +88,7 @@ namespace CalteLix
                     SlowPRGT0);
 
                 // Shown only after the handler has returned.
-                MessageBox.Show(DisplayCS_Data.Data.sm_13695, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(EmbeddedData.sm(13695), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             btnOK.Enabled = true;
         }

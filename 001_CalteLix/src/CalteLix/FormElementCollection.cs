@@ -234,7 +234,7 @@ namespace CalteLix
         public string Action { get; set; }
 
         /// <summary>
-        /// True when there are no radio buttons or no options; otherwise clsROOptions decides.
+        /// True when there are no radio buttons or no options; otherwise the radio options decide.
         /// </summary>
         public bool HasFreeOption
         {
@@ -243,10 +243,10 @@ namespace CalteLix
                 if (RadioOptionButtons == null)
                     return true;
 
-                if (clsROOptions.Options(RadioOptionButtons).Count == 0)
+                if (RadioOptionButtons.Values.Count == 0)
                     return true;
 
-                return clsROOptions.HasFreeOption(RadioOptionButtons);
+                return RadioOptionButtons.HasFreeOption;
             }
         }
 

@@ -63,7 +63,7 @@ namespace CalteLix
 
                 lblNumDirectories.Text = mDirStatsFromWeb.Count.ToString();
                 this.UpdatesFromWeb(this, mDirStatsFromWeb);
-                MessageBox.Show(UIMessages.UPDATESMADEVERBOSE, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(Core.Messages.WEB_UPDATE_COMPLETE, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             this.btnOk.Enabled = true;
         }

@@ -9,15 +9,11 @@
  */
 using System;
 using System.Collections.Generic;
-using PelviMexFileUtilities;
-using PelviMexStatusUtilities;
-using PelviMexStringUtilities;
 using System.ComponentModel;
 using System.Web;
 using System.Windows.Forms;
 using System.Net;
 using HtmlAgilityPack;
-using PelviMexPageHandlingUtilities;
 
 namespace CalteLix
 {
@@ -79,11 +75,11 @@ namespace CalteLix
         private FormElementCollection GetFormData()
         {
             FormElementCollection TheFormData = null;
-            if (bws.Document == null)
+            if (bws.TheDocument == null)
             {
                 return null;
             }
-            List<FormElementCollection> TheList = FormElementCollection.GetForms(bws.Html);
+            List<FormElementCollection> TheList = bws.Forms;
             foreach (FormElementCollection FEC in TheList)
             {
                 if (TheFormData == null)
@@ -158,7 +154,7 @@ namespace CalteLix
                 // Read before ChooseName writes the term in. A value starting with "/" becomes the
                 // post target, any other non-empty value is appended to "/" plus the decoded page
                 // URL, and an empty one posts to the page URL itself.
-                string SavedURL = TheFormData.CombineFormValues(); 
+                string SavedURL = TheFormData.Action; 
                 string UnModValue;
                 ChooseName(TheFormData, out UnModValue);
                 string URL = FoundOnURL;
@@ -171,10 +167,10 @@ namespace CalteLix
                     URL = @"/" + HttpUtility.HtmlDecode(URL) + SavedURL;
                 }
                 string Results = "";                
-                bws.SetFormData(TheFormData);                
+                bws.FormElements = TheFormData;                
                 try
                 {
-                    Results = bws.PostPage(URL);
+                    Results = bws.Post(URL);
                 }
                 catch (Exception)
                 {
@@ -238,15 +234,15 @@ namespace CalteLix
                     }
                     try
                     {
-                        // For example, "dir.com/add" becomes "/dir.com/add" before loading.
-                        if (!TotalURL.StartsWith(@"/"))
+                        // For example, "dir.com/add" becomes "http://dir.com/add" before loading.
+                        if (!TotalURL.StartsWith("http://") && !TotalURL.StartsWith("https://"))
                         {
-                            TotalURL = @"/" + TotalURL;
+                            TotalURL = "http://" + TotalURL;
                         }
                         string Results = "";
                         try
                         {
-                            Results = bws.LoadPage(TotalURL);
+                            Results = bws.Get(TotalURL);
                         }
                         catch (Exception)
                         {
@@ -257,7 +253,7 @@ namespace CalteLix
                             // After a successful load, the address the session now reports
                             // replaces the requested one, and that address is what the check and
                             // its events use.
-                            TotalURL = bws.BrowserURL();
+                            TotalURL = bws.ResponseURL;
                             CheckForProgram(TotalURL, PR);
                         }
                         else

@@ -1,7 +1,7 @@
 /*
  * Examines a fetched page's HTML against a set of field mappings to judge whether it is a usable,
- * free submission form. PageFound is the entry point: it navigates the session to the URL, packs
- * the session, and counts mapped fields in the search result. It then calls PageOK, which parses
+ * free submission form. PageFound is the entry point: it loads the URL into the session and counts
+ * mapped fields in the session's form elements. It then calls PageOK, which parses
  * the page into m_HTML and m_LoweredPageText. The instance checks for a submit button, captcha
  * image and text box, category field and payment phrases all read that shared state, so PageOK
  * must run before any of them. DirectorySubmitPageURL also reads m_HTML, looking for a same-domain
@@ -68,16 +68,16 @@ namespace CalteLix
 		{
 			if (m_FieldMappings != null)
 			{
-				foreach (CFieldMapping FM in m_FieldMappings.Mappings)
+				foreach (CFieldMapping FM in m_FieldMappings.FieldMappings)
 				{
 					if (FM.FieldType == CFieldMapping.T_FIELD_TYPE.CATEGORY)
 					{
-						// The id lookup uses the lowercased FormID; if it finds nothing, a SELECT
+						// The id lookup uses the lowercased HTMLFieldName; if it finds nothing, a SELECT
 						// element whose name matches is tried instead.
-						HtmlNode theNode = m_HTML.GetElementbyId(FM.FormID.ToLower());
+						HtmlNode theNode = m_HTML.GetElementbyId(FM.HTMLFieldName.ToLower());
 						if (theNode == null)
 						{
-							theNode = GetInputFieldWithName("SELECT", FM.FormID);
+							theNode = GetInputFieldWithName("SELECT", FM.HTMLFieldName);
 						}
 						if (theNode != null)
 						{
@@ -111,11 +111,11 @@ namespace CalteLix
 		{
 			if (m_FieldMappings != null)
 			{
-				foreach (CFieldMapping FM in m_FieldMappings.Mappings)
+				foreach (CFieldMapping FM in m_FieldMappings.FieldMappings)
 				{
 					if (FM.FieldType == CFieldMapping.T_FIELD_TYPE.CAPTCHA_TEXTBOX)
 					{
-						HtmlNode theNode = GetInputFieldWithName("INPUT", FM.FormID);
+						HtmlNode theNode = GetInputFieldWithName("INPUT", FM.HTMLFieldName);
 						if (theNode != null)
 						{
 							return true;
@@ -203,12 +203,12 @@ namespace CalteLix
 				(m_LoweredPageText.Contains("your credit card will"))
 				|| (m_LoweredPageText.Contains("will be charged a total of"))
 				|| (m_LoweredPageText.Contains("check or money order"))
-				|| (m_LoweredPageText.Contains("ONLY ACCEPT instant PayPal payments"))
-				|| (m_LoweredPageText.Contains("Debit or Credit Card"))
+				|| (m_LoweredPageText.Contains("only accept instant paypal payments"))
+				|| (m_LoweredPageText.Contains("debit or credit card"))
 				|| (m_LoweredPageText.Contains("based upon a reciprocal link"))
 				|| (m_LoweredPageText.Contains("payment is required")) 
 				|| (m_LoweredPageText.Contains("please use paypal"))
-				|| (m_LoweredPageText.Contains("Please set up the reciprocal link"))
+				|| (m_LoweredPageText.Contains("please set up the reciprocal link"))
 				|| (m_LoweredPageText.Contains("reverselink")) 
 				)
 			{
@@ -219,25 +219,25 @@ namespace CalteLix
 		}
 
 		/// <summary>
-		/// Uses the first CATEGORY mapping whose FormID is a key in the session's select values and
-		/// returns those entries sorted by SortCategoriesByLength. It returns null when the search
+		/// Uses the first CATEGORY mapping whose HTMLFieldName is a key in the session's select values and
+		/// returns those entries sorted by SortCategoriesByLength. It returns null when the form elements
 		/// result, its select values, the mappings or a matching key is missing.
 		/// </summary>
 		public static List<SelectValues.Entry> CategoryChoices(BrowserSession Session,CFieldMappings FieldMappings)
 		{
-			if (Session.SearchResult != null)
+			if (Session.FormElements != null)
 			{
-				if (Session.SearchResult.mSelectValues != null)
+				if (Session.FormElements.SelectElements != null)
 				{
 					if (FieldMappings != null)
 					{
-						foreach (CFieldMapping FM in FieldMappings.Mappings)
+						foreach (CFieldMapping FM in FieldMappings.FieldMappings)
 						{
 							if (FM.FieldType == CFieldMapping.T_FIELD_TYPE.CATEGORY)
 							{
-								if (Session.SearchResult.mSelectValues.ContainsKey(FM.FormID))
+								if (Session.FormElements.SelectElements.ContainsKey(FM.HTMLFieldName))
 								{
-									return SelectValues.SortCategoriesByLength(Session.SearchResult.mSelectValues[FM.FormID]);
+									return SelectValues.SortCategoriesByLength(Session.FormElements.SelectElements[FM.HTMLFieldName]);
 								}
 							}
 						}
@@ -250,9 +250,9 @@ namespace CalteLix
 
 
 		/// <summary>
-		/// Counts TEXT and CHECKBOX mappings whose FormID appears in the search result. Two or more
+		/// Counts TEXT and CHECKBOX mappings whose HTMLFieldName appears in the form elements. Two or more
 		/// hits mark a submit page; for example, one text field plus one checkbox gives 2, so the
-		/// result is true. Session.SearchResult must not be null.
+		/// result is true. Session.FormElements must not be null.
 		/// </summary>
 		public static bool IsASubmitPage(BrowserSession Session,CFieldMappings FieldMappings)
 		{
@@ -260,18 +260,18 @@ namespace CalteLix
 
 			if (FieldMappings != null)
 			{
-				foreach (CFieldMapping FM in FieldMappings.Mappings)
+				foreach (CFieldMapping FM in FieldMappings.FieldMappings)
 				{
 					switch (FM.FieldType)
 					{
 						case CFieldMapping.T_FIELD_TYPE.TEXT:
-							if (Session.SearchResult.ContainsKey(FM.FormID))
+							if (Session.FormElements.ContainsKey(FM.HTMLFieldName))
 							{
 								Hits++;
 							}
 							break;
 						case CFieldMapping.T_FIELD_TYPE.CHECKBOX:
-							if (Session.SearchResult.ContainsKey(FM.FormID))
+							if (Session.FormElements.ContainsKey(FM.HTMLFieldName))
 							{
 								Hits++;
 							}
@@ -309,7 +309,7 @@ namespace CalteLix
 				string PageText = "";
 				try 
 				{
-					PageText = Session.Navigate(TheURL);
+					PageText = Session.Get(TheURL);
 				}
 				catch (Exception) 
 				{
@@ -319,24 +319,21 @@ namespace CalteLix
 				if (PageText != null)
 				{
 					Found = true;
-					
-					// The session is packed before SearchResult is read below.
-					Session.PackBrowserSession(Session.CurrentDomainName);
 
-					if (Session.SearchResult != null)
+					if (Session.FormElements != null)
 					{
 						IsSubmitPage = PageChecker.IsASubmitPage(Session, Checker.FieldMappings);
 
 						if (!Checker.PageOK(PageText,out HasCaptcha,out SemiAuto,out CaptchaURL))
 						{
 							// Truncation is checked only when PageOK rejects the page.
-							PageTruncated = Session.PageTruncated();
+							PageTruncated = Session.PageTruncated;
 						}
 						else
 						{
 							// A page counts as free only if both the page text and the domain
 							// check agree.
-							if (Checker.IsFreeSubmission() && Session.SearchResult.IsFreeDomain())
+							if (Checker.IsFreeSubmission() && Session.FormElements.HasFreeOption)
 							{
 								IsFree = true;
 							}
@@ -361,18 +358,18 @@ namespace CalteLix
 
 
 		/// <summary>
-		/// BUTTON mappings are looked up by id using FormID exactly as given. If none is found, the
+		/// BUTTON mappings are looked up by id using HTMLFieldName exactly as given. If none is found, the
 		/// method falls back to an input named submit, or to an input titled or valued submit.
 		/// </summary>
 		public bool HasSubmitButton()
 		{
 			if (m_FieldMappings != null)
 			{
-				foreach (CFieldMapping FM in m_FieldMappings.Mappings)
+				foreach (CFieldMapping FM in m_FieldMappings.FieldMappings)
 				{
 					if (FM.FieldType == CFieldMapping.T_FIELD_TYPE.BUTTON)
 					{
-						HtmlNode theNode = m_HTML.GetElementbyId(FM.FormID);
+						HtmlNode theNode = m_HTML.GetElementbyId(FM.HTMLFieldName);
 
 						if (theNode != null)
 						{
@@ -432,7 +429,7 @@ namespace CalteLix
 											}
 
 											//make sure it's not linking to a different domain (not sure why but it can happen)
-											if (Utils.GetDomainFromURL(TheFullURL).Equals(Utils.GetDomainFromURL(RootURL)))
+											if (TorbeTor.CUtilities.DomainName(TheFullURL).Equals(TorbeTor.CUtilities.DomainName(RootURL)))
 											{
 												return TheFullURL;
 											}

@@ -99,7 +99,7 @@ namespace CalteLix
         #region Private Functions
 
         /// <summary>
-        /// Returns true when a following img sibling's inner HTML contains _paid_, or contains the
+        /// Returns true when a following img sibling's markup contains _paid_, or contains the
         /// crown icon name while the first child of its parent's next sibling contains neither
         /// listed phrase. Any of the three free icon names returns false at once and skips the
         /// non-strict check as well. Example: a _paid_ image followed by a free_16x16 image gives
@@ -119,7 +119,7 @@ namespace CalteLix
                 if (CurrentNode.Name.Equals("img"))
                 {
                     string Source;
-                    Source = CurrentNode.InnerHtml.ToLower();
+                    Source = CurrentNode.OuterHtml.ToLower();
 
                     if (Source.Contains("free_16x16") || Source.Contains("freebie_16x16") || Source.Contains("free_gold_system_16x16"))
                     {

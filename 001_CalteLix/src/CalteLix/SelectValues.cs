@@ -344,7 +344,7 @@ namespace CalteLix
         }
 
         /// <summary>
-        /// Looks for an entry whose ListingForEntry list equals one of Choices exactly, trying
+        /// Looks for an entry whose CategoriesForEntry list equals one of Choices exactly, trying
         /// choices in order and entries in list order, and returns its index or -1. Without an
         /// exact match the return stays -1, and results come only through PossibleMatches and
         /// DeepestPossibleMatch, so callers must read those out parameters.
@@ -364,7 +364,7 @@ namespace CalteLix
             List<List<string>> Listing = new List<List<string>>();
             foreach (Entry entry in Entries)
             {
-                Listing.Add(ListingForEntry(entry));
+                Listing.Add(CategoriesForEntry(entry));
             }
 
             foreach (List<string> choice in Choices)
@@ -549,14 +549,14 @@ namespace CalteLix
                         }
 
                         CComboChoice eccc = entryCCC[i];
-                        if (eccc.Choices.Count == arr.Count)
+                        if (eccc.Names.Count == arr.Count)
                         {
                             bool FullMatch = true;
-                            for (int j = 0; j < eccc.Choices.Count; j++)
+                            for (int j = 0; j < eccc.Names.Count; j++)
                             {
                                 // Both sides are lowercased, so "Cars" and "cars" match here,
                                 // unlike in the other overload.
-                                if (!((string)arr[j]).ToLower().Equals((eccc.Choices[j] as string).ToLower()))
+                                if (!((string)arr[j]).ToLower().Equals((eccc.Names[j] as string).ToLower()))
                                 {
                                     FullMatch = false;
                                     break;

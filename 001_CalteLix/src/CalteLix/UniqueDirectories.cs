@@ -80,7 +80,7 @@ namespace CalteLix
         public void AddURL(CDirectoryStatus Status)
         {
             // A record with the same key replaces the earlier one, so the last record added wins.
-            String StatusURL = UniqueDirectories.SimpleName(Status.SiteURI);
+            String StatusURL = UniqueDirectories.SimpleName(Status.URL);
             if (DirectoryStatusMap.ContainsKey(StatusURL))
             {
                 DirectoryStatusMap[StatusURL] = Status;       //overwrite old status with new
@@ -115,8 +115,8 @@ namespace CalteLix
                 List<String> URIs = new List<string>();
                 foreach (CDirectoryStatus Stat in DirectoryStatusMap.Values)
                 {
-                    // Returns each SiteURI as stored, not the normalized key.
-                    URIs.Add(Stat.SiteURI);
+                    // Returns each URL as stored, not the normalized key.
+                    URIs.Add(Stat.URL);
                 }
                 return URIs;
             }
