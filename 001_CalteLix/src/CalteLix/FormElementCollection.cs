@@ -75,6 +75,11 @@ namespace CalteLix
                     }
                 }
 
+                // A start marker that is not in the text (written in another letter case, say)
+                // leaves -1, which IndexOf would reject; the span then starts at the top.
+                if (FormStart < 0)
+                    FormStart = 0;
+
                 // Now we search for the end of the form.
                 if (OriginalHTML != "")
                 {
@@ -316,6 +321,8 @@ namespace CalteLix
         {
             string sFormBeginning = EmbeddedData.sm(13151);
             string sFormEnd = EmbeddedData.sm(13160);
+            if (iFormBeginning < 0) // no start marker found: nothing to skip
+                return -1;
 
             int iTagBeginning = OriginalHTML.LastIndexOf(sFormBeginning, iFormBeginning); // see if a tag is starting
             if (iTagBeginning != -1)

@@ -42,7 +42,7 @@ namespace CalteLix
 		/// </summary>
 		private HtmlNode GetInputFieldWithName(string Element, string TheName)
 		{
-			HtmlNodeCollection Nodes = m_HTML.DocumentNode.SelectNodes("//" + Element);
+			HtmlNodeCollection Nodes = m_HTML.DocumentNode.SelectNodes("//" + Element.ToLower());
 			if (Nodes != null)
 			{
 				if (Nodes.Count > 0)
@@ -136,7 +136,7 @@ namespace CalteLix
 			string TheImageURL = "";
 			try
 			{
-				HtmlNodeCollection TheImages = m_HTML.DocumentNode.SelectNodes("img");
+				HtmlNodeCollection TheImages = m_HTML.DocumentNode.SelectNodes("//img");
 				if (TheImages != null)
 				{
 					if (TheImages.Count > 0)
