@@ -1,6 +1,9 @@
 // Test helper: runs Windows Forms work on its own STA thread and shows forms under Xvfb.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -42,6 +45,34 @@ namespace Tests
             F.Show();
             Pump();
             return F;
+        }
+
+        /// <summary>
+        /// Runs Work (which may open modal message boxes) and closes every message box that opens
+        /// meanwhile, giving back their texts; no box waits for a person.
+        /// </summary>
+        public static List<string> AnswerMessageBoxes(Action Work)
+        {
+            var Texts = new List<string>();
+            var Timer = new System.Windows.Forms.Timer { Interval = 100 };
+            Timer.Tick += (s, e) =>
+            {
+                foreach (Form Box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    Texts.Add((string)Box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Box));
+                    Box.Close();
+                }
+            };
+            Timer.Start();
+            try { Work(); }
+            finally { Timer.Dispose(); }
+            return Texts;
+        }
+
+        /// <summary>A private field of a form or control, such as a designer's label.</summary>
+        public static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
         }
 
         /// <summary>Lets queued window messages run until Done holds or the time runs out.</summary>
