@@ -3,7 +3,8 @@
  * run, what is known of it (paid or free, page rank, speed, chance) and the page whose field
  * mappings fill its form. SetStatus tells the owner of every change. AddToData and ReadFromData
  * write and read the stored members as child elements; the status and its message only when the
- * data is site related.
+ * data is site related. Beside it: CDirectorySubmitRecord (one submission's outcome),
+ * C_PELVIMEX_DIR_UTIL (fixed address and page texts) and T_URL_INFO (an address with its rank).
  */
 using System;
 using System.Globalization;
