@@ -19,10 +19,7 @@ namespace Tests
 
         public Pop3Server()
         {
-            var Probe = new TcpListener(IPAddress.Loopback, 0);
-            Probe.Start();
-            Port = ((IPEndPoint)Probe.LocalEndpoint).Port;
-            Probe.Stop();
+            Port = WebServer.FreePort();
             m_Folder = Path.Combine(Path.GetTempPath(), "pop3-" + Guid.NewGuid().ToString("N"));
             m_Mail = Path.Combine(m_Folder, "mail", "tester");
             foreach (string Sub in new[] { "cur", "new", "tmp" }) { Directory.CreateDirectory(Path.Combine(m_Mail, Sub)); }

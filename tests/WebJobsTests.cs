@@ -34,11 +34,7 @@ namespace Tests
 
         static string DeadAddress()
         {
-            var Probe = new TcpListener(IPAddress.Loopback, 0);
-            Probe.Start();
-            int Port = ((IPEndPoint)Probe.LocalEndpoint).Port;
-            Probe.Stop();
-            return "http://127.0.0.1:" + Port + "/";
+            return "http://127.0.0.1:" + WebServer.FreePort() + "/";
         }
 
         [Fact]

@@ -20,11 +20,7 @@ namespace Tests
 
         public WebServer(Action<HttpListenerContext> Reply)
         {
-            var Probe = new TcpListener(IPAddress.Loopback, 0);
-            Probe.Start();
-            int Port = ((IPEndPoint)Probe.LocalEndpoint).Port;
-            Probe.Stop();
-            Root = "http://127.0.0.1:" + Port + "/";
+            Root = "http://127.0.0.1:" + FreePort() + "/";
             m_Listener.Prefixes.Add(Root);
             m_Listener.Start();
             new Thread(() =>
@@ -41,6 +37,16 @@ namespace Tests
                     });
                 }
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>A port on 127.0.0.1 that nothing listens on just now.</summary>
+        public static int FreePort()
+        {
+            var Probe = new TcpListener(IPAddress.Loopback, 0);
+            Probe.Start();
+            int Port = ((IPEndPoint)Probe.LocalEndpoint).Port;
+            Probe.Stop();
+            return Port;
         }
 
         public static void Send(HttpListenerContext Context, string Text, string ContentType = "text/html")
