@@ -27,8 +27,33 @@ namespace Tests
         static void EngineProgress(SubmitPageControl Pane, int Current)
         {
             WebBrowser Browser = Pane.Controls.OfType<WebBrowser>().Single();
-            typeof(WebBrowser).GetMethod("OnProgressChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+            typeof(WebBrowser).GetMethod("OnProgressChanged", Hidden)
                 .Invoke(Browser, new object[] { new WebBrowserProgressChangedEventArgs(Current, 200) });
+        }
+
+        const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>
+        /// What the engine does when the pane's page has loaded (set in Mono's own fields): the
+        /// document is ready at the directory's address, then DocumentCompleted.
+        /// </summary>
+        static void EngineLoaded(SubmitPageControl Pane)
+        {
+            WebBrowser Browser = Pane.Controls.OfType<WebBrowser>().Single();
+            typeof(WebBrowser).GetField("readyState", Hidden).SetValue(Browser, WebBrowserReadyState.Complete);
+            typeof(WebBrowserBase).GetField("documentReady", Hidden).SetValue(Browser, true);
+            typeof(WebBrowser).GetField("url", Hidden).SetValue(Browser, Pane.DirectoryStatus.URL);
+            typeof(WebBrowser).GetMethod("OnDocumentCompleted", Hidden)
+                .Invoke(Browser, new object[] { new WebBrowserDocumentCompletedEventArgs(new Uri(Pane.DirectoryStatus.URL)) });
+        }
+
+        /// <summary>Takes the engine from the pane's browser (Mono's own field), so its next navigation throws.</summary>
+        static WebBrowser EngineGone(SubmitPageControl Pane)
+        {
+            WebBrowser Browser = Pane.Controls.OfType<WebBrowser>().Single();
+            object Engine = typeof(WebBrowserBase).GetField("webHost", Hidden).GetValue(Browser);
+            Engine.GetType().GetField("created", Hidden).SetValue(Engine, false);
+            return Browser;
         }
 
         [Fact]
@@ -77,6 +102,19 @@ namespace Tests
                     Assert.Equal(S.TIMED_OUT, Third.Status);
                     Assert.False(List.AnyPagesLeft());
                     Assert.Equal(S.SUCCEEDED, Done.Status);
+
+                    // A pane whose navigation throws shows the new browser the pool's wrapper
+                    // makes; its page loads with no field data given and the pane ends in LOADED.
+                    CDirectoryStatus Fourth = Directory(Statuses, "fourth");
+                    Fourth.PageFields = new CPageWithFields { FieldMappings = new CFieldMappings() };
+                    Fourth.PageFields.FieldMappings.FieldMappings.Add(new CFieldMapping { FieldType = CFieldMapping.T_FIELD_TYPE.CHECKBOX, HTMLFieldName = "agree", DataFieldName = "AGREE" });
+                    WebBrowser Gone = EngineGone(Panes[0]);
+                    List.LoadNextDirectory();
+                    Assert.Same(Fourth, Panes[0].DirectoryStatus);
+                    Assert.NotSame(Gone, Panes[0].Controls.OfType<WebBrowser>().Single());
+                    EngineLoaded(Panes[0]);
+                    Assert.Equal("0 LOADED NOT_VISITED", Changes.Last());
+                    Assert.Same(Panes[0], List.NextLoadingControl());
                 }
             });
         }

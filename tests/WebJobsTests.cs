@@ -50,7 +50,7 @@ namespace Tests
                     c.Response.Close();
                     return;
                 }
-                c.Response.AppendHeader("Set-Cookie", "sid=abc123; path=/");
+                c.Response.AppendHeader("Set-Cookie", c.Request.Url.AbsolutePath == "/truncated" ? "sid=NEW999; path=/" : "sid=abc123; path=/");
                 ServePages(c);
             }))
             {
@@ -68,12 +68,14 @@ namespace Tests
                 Session.Post(Server.Root + "free");
                 Session.Get(Server.Root + "truncated");
                 Assert.True(Session.PageTruncated);
+                Session.Get(Server.Root + "free");
                 Assert.Equal(new[]
                 {
                     "GET /moved cookie= referer=",
                     "GET /free cookie= referer=",
                     "POST /free cookie=sid=abc123; referer=http://referrer.example/form",
                     "GET /truncated cookie=sid=abc123; referer=",
+                    "GET /free cookie=sid=NEW999; referer=",
                 }, Seen);
             }
 
@@ -82,7 +84,10 @@ namespace Tests
             FormCollection Forms = FormCollection.Parse(Document, "http://127.0.0.1/search", false);
             Assert.Equal(2, Forms.Count);
             // Each form's Action and fields are read through hidden tag and attribute names (see
-            // the README), so only the count of forms is checked here.
+            // the README), so only the count of forms is checked here, and a field written in the
+            // stand-in's keys shows that one whose markup holds a capital letter is kept.
+            Document.LoadHtml("<html><body><form><sm1003 sm3275=\"owner\" sm406=\"Jane Doe\"></sm1003></form></body></html>");
+            Assert.Equal("Jane Doe", FormCollection.Parse(Document, "http://127.0.0.1/", false).Single()["owner"]);
         }
 
         static CFieldMappings CheckMappings()

@@ -27,12 +27,15 @@ namespace PageCheck
                 PageChecker Checker = new PageChecker(Mappings);
                 bool IsSubmitPage, IsFree, HasCaptcha, SemiAuto, PageTruncated, HasCategoryField;
                 string CaptchaURL;
-                if (!PageChecker.PageFound(new BrowserSession(), Checker, Address, out IsSubmitPage, out IsFree, out HasCaptcha, out SemiAuto, out PageTruncated, out CaptchaURL, out HasCategoryField))
+                BrowserSession Session = new BrowserSession();
+                if (!PageChecker.PageFound(Session, Checker, Address, out IsSubmitPage, out IsFree, out HasCaptcha, out SemiAuto, out PageTruncated, out CaptchaURL, out HasCategoryField))
                 {
                     Console.WriteLine(Address + ": not found");
                     continue;
                 }
-                string SubmitLink = Checker.DirectorySubmitPageURL(Address);
+                // Links are resolved against the address the page was loaded from, with the
+                // http:// that PageFound puts before an address that has none.
+                string SubmitLink = Checker.DirectorySubmitPageURL(Session.ResponseURL);
                 Console.WriteLine(Address + ": found, submit page: " + YesNo(IsSubmitPage) + ", free: " + YesNo(IsFree)
                     + ", captcha: " + YesNo(HasCaptcha) + (HasCaptcha ? " (" + CaptchaURL + ")" : "")
                     + ", truncated: " + YesNo(PageTruncated) + ", category field: " + YesNo(HasCategoryField)

@@ -312,9 +312,9 @@ namespace CalteLix
         }
         public void SaveCookiesFrom(HttpWebResponse response)
         {
-            // Each parsed cookie is added with Domain set to the full response URL. Any exception,
-            // including one from a null response, is caught, so saving cookies never fails the
-            // request.
+            // Each parsed cookie is added with Domain set to the response address's host, so a new
+            // value replaces the one stored under the same name. Any exception, including one from
+            // a null response, is caught, so saving cookies never fails the request.
             if (this.Cookies == null) this.Cookies = new CookieCollection();
             // save the cookies
             try
@@ -330,7 +330,7 @@ namespace CalteLix
                             Cookie cookie = new Cookie();
                             cookie.Name = key;
                             cookie.Value = cookies[key];
-                            cookie.Domain = response.ResponseUri.ToString();
+                            cookie.Domain = response.ResponseUri.Host;
                             Cookies.Add(cookie);
                         }
                     }

@@ -416,9 +416,11 @@ namespace CalteLix
 											string TheFullURL = "";
 											try
 											{
-												// An absolute parse is tried first; if it throws,
-												// the href is resolved relative to RootURL instead.
+												// An absolute parse counts only when it gives a web
+												// address (Mono parses "/x" as file:///x); else the
+												// href is resolved relative to RootURL instead.
 												Uri TheFullURI = new Uri(Href, UriKind.Absolute);
+												if (!TheFullURI.Scheme.StartsWith(Uri.UriSchemeHttp)) throw new UriFormatException();
 												TheFullURL = TheFullURI.ToString();
 											}
 											catch (Exception PathE)

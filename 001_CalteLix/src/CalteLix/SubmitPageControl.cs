@@ -1,7 +1,8 @@
 /*
  * One submission pane: a pooled browser (CWebBrowserPool.T_BROWSER) docked in a user control.
  * StartSubmit loads a directory's page under a load timer; once it has loaded, the form is filled
- * from GetFieldData's values through CFillForm and the pane waits in LOADED for the submission.
+ * from GetFieldData's values through CFillForm (when it gives any) and the pane waits in LOADED
+ * for the submission.
  * The navigation that follows is the submission: it runs under a submit timer and the reply is
  * judged with SubmissionOK. Every change of state raises StateChanged, and load progress goes out
  * through PageLoadProgress.
@@ -49,8 +50,7 @@ namespace CalteLix
 
         public SubmitPageControl()
         {
-            m_Browser.Browser.Dock = DockStyle.Fill;
-            Controls.Add(m_Browser.Browser);
+            ShowBrowser();
             m_Browser.BrowserLoaded += new CWebBrowserPool.T_BROWSER.BrowserLoadedHandler(BrowserLoaded);
             m_Browser.Submitting += new CWebBrowserPool.T_BROWSER.BrowserLoadedHandler(BrowserSubmitting);
             m_Browser.Submitted += new CWebBrowserPool.T_BROWSER.BrowserLoadedHandler(BrowserSubmitted);
@@ -85,7 +85,21 @@ namespace CalteLix
             m_ExponentMessage = "";
             SetState(T_STATE.LOADING);
             m_Browser.Navigate(Status);
+            ShowBrowser();
             StartTimer(m_LoadTimer, m_PageLoadTimeoutSecs);
+        }
+
+        /// <summary>
+        /// Docks the browser that T_BROWSER holds, which is a new one when a navigation threw and
+        /// the old one was disposed.
+        /// </summary>
+        private void ShowBrowser()
+        {
+            if (m_Browser.Browser.Parent != this)
+            {
+                m_Browser.Browser.Dock = DockStyle.Fill;
+                Controls.Add(m_Browser.Browser);
+            }
         }
 
         public void StopNavigate()
@@ -123,7 +137,11 @@ namespace CalteLix
                 return;
             }
             CFieldData Data = (GetFieldData != null) ? GetFieldData() : null;
-            m_CategoryChoice = new CFillForm(Data, Browser, m_DirectoryStatus.PageFields).FillFields(out m_CategoryChoices, out m_PossibleCategoryChoices);
+            // A pane given no field data has nothing to fill: the page stays as it loaded.
+            if (Data != null)
+            {
+                m_CategoryChoice = new CFillForm(Data, Browser, m_DirectoryStatus.PageFields).FillFields(out m_CategoryChoices, out m_PossibleCategoryChoices);
+            }
             SetState(T_STATE.LOADED);
         }
 
