@@ -58,14 +58,14 @@ namespace Tests
             {
                 string[] Bodies =
                 {
-                    "Please confirm: " + Links.Root + "confirm?id=1",
-                    "Our home page: " + Links.Root + "home/page",
+                    "Please confirm your address (" + Links.Root + "confirm?id=1).",
+                    "Our home page: " + Links.Root + "home/page_(new).",
                     "<html><a href=\"" + Links.Root + "account/verify-email\">verify</a></html>",
                     "Stop mail: " + Links.Root + "unsubscribe?u=2",
                 };
                 var Cases = new[]
                 {
-                    Tuple.Create(Configuration(true, false, false, true), new[] { "/confirm?id=1", "/home/page", "/account/verify-email" }, new[] { 3 }),
+                    Tuple.Create(Configuration(true, false, false, true), new[] { "/confirm?id=1", "/home/page_(new)", "/account/verify-email" }, new[] { 3 }),
                     Tuple.Create(Configuration(false, true, false, true), new[] { "/confirm?id=1" }, new[] { 1, 2, 3 }),
                     Tuple.Create(Configuration(false, false, true, true), new[] { "/account/verify-email" }, new[] { 0, 1, 3 }),
                     Tuple.Create(Configuration(false, false, true, false), new[] { "/account/verify-email" }, new int[0]),
@@ -83,6 +83,41 @@ namespace Tests
                     Assert.Equal(Case.Item2.OrderBy(s => s), Links.Requests.OrderBy(s => s));
                     Assert.Equal(Case.Item3, Server.Left());
                 }
+            }
+        }
+
+        [Fact]
+        public void ClosingTheDialogDuringARunLeavesTheRunToItsEnd()
+        {
+            using (var Links = new WebServer(c => { Thread.Sleep(700); WebServer.Send(c, "confirmed"); }))
+            using (var Server = new Pop3Server())
+            {
+                Server.Fill(Enumerable.Range(1, 3).Select(n => "Please confirm: " + Links.Root + "confirm?id=" + n).ToArray());
+                var Finished = new ManualResetEvent(false);
+                Ui.Run(() =>
+                {
+                    var Form = new FormConfirmationEmails(Account(Server), new EmailConfirmerConfiguration());
+                    Ui.Field<EmailConfirmer>(Form, "m_Confirmer").ConfirmerFinishedHandler += s => Finished.Set();
+                    var Poll = new System.Windows.Forms.Timer { Interval = 50 };
+                    Poll.Tick += (s, e) =>
+                    {
+                        lock (Links.Requests)
+                        {
+                            if (Links.Requests.Count == 0) { return; }
+                        }
+                        Poll.Stop();
+                        ((Button)Form.Controls.Find("m_btnCancel", true)[0]).PerformClick();
+                    };
+                    Form.Shown += (s, e) => Poll.Start();
+                    using (Form)
+                    {
+                        Assert.Equal(DialogResult.OK, Form.ShowDialog());
+                    }
+                });
+                Assert.True(Finished.WaitOne(30000), "the confirmer did not finish");
+                Thread.Sleep(500);
+                Assert.Equal(3, Links.Requests.Count);
+                Assert.Empty(Server.Left());
             }
         }
 

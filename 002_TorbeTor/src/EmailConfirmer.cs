@@ -2,6 +2,7 @@
 // its EmailConfirmerConfiguration picks, and deletes messages as that configuration allows.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -66,10 +67,7 @@ namespace TorbeTor
                     {
                         Links.Add(PickLinks(Client.GetMessage(Index)));
                         LinkCount += Links[Index].Count;
-                        if (EmailConfirmerEmailDownloaded != null)
-                        {
-                            EmailConfirmerEmailDownloaded(this, Index + 1, Total);
-                        }
+                        Tell(EmailConfirmerEmailDownloaded, this, Index + 1, Total);
                     }
                     int Clicked = 0;
                     for (int Index = 0; Index < Total; Index++)
@@ -79,10 +77,7 @@ namespace TorbeTor
                         {
                             LinkClicked |= Click(Link);
                             Clicked++;
-                            if (ConfirmerProgress != null)
-                            {
-                                ConfirmerProgress(this, Clicked * 100 / LinkCount, Link);
-                            }
+                            Tell(ConfirmerProgress, this, Clicked * 100 / LinkCount, Link);
                         }
                         if (LinkClicked || !m_Configuration.OnlyDeleteEmailIfLinkClicked)
                         {
@@ -94,15 +89,31 @@ namespace TorbeTor
             }
             catch (Exception E)
             {
-                EmailConfirmerErrorHandler Handler = ConfirmerMessageHandler;
-                if (Handler != null)
-                {
-                    Handler(this, E.Message);
-                }
+                Tell(ConfirmerMessageHandler, this, E.Message);
             }
-            if (ConfirmerFinishedHandler != null)
+            Tell(ConfirmerFinishedHandler, this);
+        }
+
+        /// <summary>
+        /// Tells each listener in turn. What one throws (a dialog closed during the run, say) is
+        /// traced and stops neither the other listeners nor the run.
+        /// </summary>
+        private static void Tell(Delegate Listeners, params object[] Arguments)
+        {
+            if (Listeners == null)
             {
-                ConfirmerFinishedHandler(this);
+                return;
+            }
+            foreach (Delegate Listener in Listeners.GetInvocationList())
+            {
+                try
+                {
+                    Listener.DynamicInvoke(Arguments);
+                }
+                catch (Exception E)
+                {
+                    Trace.WriteLine("EmailConfirmer: a listener failed: " + (E.InnerException ?? E).Message);
+                }
             }
         }
 
@@ -113,13 +124,33 @@ namespace TorbeTor
             string Body = (Message.TextBody ?? "") + "\n" + (Message.HtmlBody ?? "");
             foreach (Match Found in LinkPattern.Matches(Body))
             {
-                string Link = WebUtility.HtmlDecode(Found.Value);
+                string Link = TrimSentenceEnd(WebUtility.HtmlDecode(Found.Value));
                 if (!Picked.Contains(Link) && Picks(Link))
                 {
                     Picked.Add(Link);
                 }
             }
             return Picked;
+        }
+
+        /// <summary>
+        /// The link without the sentence punctuation that the pattern took after it: a trailing
+        /// . , ; : ! ? or a closing bracket that the link did not open. "http://a/b)." in
+        /// "(see http://a/b)." gives "http://a/b"; "http://a/b_(c)" stays whole.
+        /// </summary>
+        private static string TrimSentenceEnd(string Link)
+        {
+            while (true)
+            {
+                char Last = Link[Link.Length - 1];
+                int Bracket = ")]}".IndexOf(Last);
+                bool Unopened = Bracket >= 0 && Link.Split("([{"[Bracket]).Length < Link.Split(Last).Length;
+                if (".,;:!?".IndexOf(Last) < 0 && !Unopened)
+                {
+                    return Link;
+                }
+                Link = Link.Substring(0, Link.Length - 1);
+            }
         }
 
         private static bool ContainsAny(string Link, List<string> Keywords)
