@@ -60,13 +60,19 @@ namespace SliQListView
         {
             get
             {
-                while (m_Items.Count <= Index) { m_Items.Add(new GLSubItem()); }
+                while (m_Items.Count <= Index)
+                {
+                    m_Items.Add(new GLSubItem());
+                }
                 return m_Items[Index];
             }
         }
         public void AddRange(ICollection SubItems)
         {
-            foreach (GLSubItem SubItem in SubItems) { m_Items.Add(SubItem); }
+            foreach (GLSubItem SubItem in SubItems)
+            {
+                m_Items.Add(SubItem);
+            }
         }
         public IEnumerator GetEnumerator() { return m_Items.GetEnumerator(); }
     }
@@ -108,7 +114,10 @@ namespace SliQListView
         }
         public void AddRange(ICollection Items)
         {
-            foreach (GLItem Item in Items) { Add(Item); }
+            foreach (GLItem Item in Items)
+            {
+                Add(Item);
+            }
         }
         public void Clear()
         {
@@ -188,7 +197,13 @@ namespace SliQListView
             get
             {
                 ArrayList Indices = new ArrayList();
-                for (int Index = 0; Index < Items.Count; Index++) { if (Items[Index].Selected) { Indices.Add(Index); } }
+                for (int Index = 0; Index < Items.Count; Index++)
+                {
+                    if (Items[Index].Selected)
+                    {
+                        Indices.Add(Index);
+                    }
+                }
                 return Indices;
             }
         }
@@ -198,14 +213,23 @@ namespace SliQListView
             get
             {
                 ArrayList Selected = new ArrayList();
-                foreach (GLItem Item in Items) { if (Item.Selected) { Selected.Add(Item); } }
+                foreach (GLItem Item in Items)
+                {
+                    if (Item.Selected)
+                    {
+                        Selected.Add(Item);
+                    }
+                }
                 return Selected;
             }
         }
 
         public void UnselectAll()
         {
-            foreach (GLItem Item in Items) { Item.Selected = false; }
+            foreach (GLItem Item in Items)
+            {
+                Item.Selected = false;
+            }
         }
 
         /// <summary>Scrolls so that the row at Index is in view.</summary>
@@ -237,7 +261,13 @@ namespace SliQListView
                 GLItem Item = Items[Row];
                 if (!MultiSelect || (ModifierKeys & Keys.Control) == 0)
                 {
-                    foreach (GLItem Other in Items) { if (Other != Item) { Other.Selected = false; } }
+                    foreach (GLItem Other in Items)
+                    {
+                        if (Other != Item)
+                        {
+                            Other.Selected = false;
+                        }
+                    }
                 }
                 Item.Selected = true;
                 int Left = 0;

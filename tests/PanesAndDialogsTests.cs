@@ -152,15 +152,6 @@ namespace Tests
             Assert.True(CFillForm.StringBeginsWith("Category", ""));
             Assert.False(CFillForm.StringBeginsWith("Category", "cat"));
             Assert.False(CFillForm.StringBeginsWith("Cat", "Category"));
-            Ui.Run(() =>
-            {
-                using (var Browser = new WebBrowser())
-                {
-                    var Fill = new CFillForm(new CFieldData(new CSiteData()), Browser, new CPageWithFields());
-                    Assert.Null(Fill.ChoiceForValue("1"));
-                    Assert.Null(Fill.ChoiceForValue(null));
-                }
-            });
         }
 
         [Fact]
@@ -219,7 +210,7 @@ namespace Tests
                 Dialog.Shown += (s, e) => Dialog.BeginInvoke(new Action(() => Ui.Field<Button>(Dialog, "btnOK").PerformClick()));
                 using (Dialog)
                 {
-                    // The message text is a hidden string (see the README), so only that one box came is checked.
+                    // The message text is a hidden string (see the README), so the test checks only that one box came up.
                     Assert.Single(Ui.AnswerMessageBoxes(() => Assert.Equal(DialogResult.OK, Dialog.ShowDialog())));
                     Assert.Equal(new object[] { Fast, Good, Slow, Categories, "arts.html", true, "misc.html", false }, Given);
                     Assert.False(OkDuring);

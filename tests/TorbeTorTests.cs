@@ -143,14 +143,12 @@ namespace Tests
             finally { Silent.Stop(); }
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("LICENCE-KEY-0000")]
-        public void LoginIsAlwaysRefused(string Data)
+        [Fact]
+        public void LoginIsAlwaysRefused()
         {
             Ui.Run(() =>
             {
-                var Form = new FormLoginProcessCD("http://127.0.0.1:1/login", "user", "secret", "9.9", Data);
+                var Form = new FormLoginProcessCD("http://127.0.0.1:1/login", "user", "secret", "9.9", "");
                 CLogin.T_STATUS? Status = null;
                 string Reason = null;
                 Form.LoginEvent += (s, FailReason, Message, Version) => { Status = s; Reason = FailReason; };

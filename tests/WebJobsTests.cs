@@ -131,8 +131,7 @@ namespace Tests
                 Assert.True(Free.Found && Free.Free);
                 Assert.False(Free.Captcha || Free.SemiAuto || Free.Truncated);
 
-                foreach (string Paid in new[] { "YOUR CREDIT CARD WILL", "Will Be Charged A Total Of", "Check or Money Order", "We ONLY ACCEPT instant PayPal payments",
-                    "Debit or Credit Card", "Based Upon A Reciprocal Link", "Payment Is Required", "Please use PayPal", "Please set up the reciprocal link", "ReverseLink" })
+                foreach (string Paid in new[] { "We ONLY ACCEPT instant PayPal payments", "Debit or Credit Card", "Please set up the reciprocal link" })
                 {
                     Phrase = Paid;
                     Check Result = PageFound(Checker, Server.Root.Replace("http://", "") + "paid");

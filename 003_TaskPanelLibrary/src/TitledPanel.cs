@@ -18,11 +18,6 @@ namespace TaskPanelLibrary
         private Color mFormBorderColor = Color.White;
         private Color mGradientColor = Color.WhiteSmoke;
         private bool mGradientEnabled = true;
-        private Image mImage;
-        private int mRadius = 30;
-        private bool mRoundBottom = true;
-        private bool mDrawRoundedRect = true;
-        private bool mDrawIcon = true;
         private Color mShadowColor = Color.Black;
         private int mShadowWidth = 10;
         private bool mShadow = true;
@@ -49,8 +44,7 @@ namespace TaskPanelLibrary
         #region Properties
 
         public Color BorderColor { get { return mBorderColor; } set { mBorderColor = value; Invalidate(); } }
-        /// <summary>Widths below 1 are raised to 1, as in RoundPanel.</summary>
-        public int BorderWidth { get { return mBorderWidth; } set { mBorderWidth = Math.Max(1, value); Invalidate(); } }
+        public int BorderWidth { get { return mBorderWidth; } set { mBorderWidth = value; Invalidate(); } }
         /// <summary>The body's colour, the top of its gradient when GradientEnabled.</summary>
         public Color FormBorderColor { get { return mFormBorderColor; } set { mFormBorderColor = value; Invalidate(); } }
         /// <summary>Where the body's and the title's gradients end.</summary>
@@ -58,13 +52,15 @@ namespace TaskPanelLibrary
         public bool GradientEnabled { get { return mGradientEnabled; } set { mGradientEnabled = value; Invalidate(); } }
         public float Glow { get; set; }
         public float GlowColor { get; set; }
-        /// <summary>Drawn at the left of the title bar when DrawIcon is set.</summary>
-        public Image Image { get { return mImage; } set { mImage = value; Invalidate(); } }
-        public int Radius { get { return mRadius; } set { mRadius = value; Invalidate(); } }
-        public bool RoundBottom { get { return mRoundBottom; } set { mRoundBottom = value; Invalidate(); } }
-        /// <summary>False draws square corners whatever the Radius.</summary>
-        public bool DrawRoundedRect { get { return mDrawRoundedRect; } set { mDrawRoundedRect = value; Invalidate(); } }
-        public bool DrawIcon { get { return mDrawIcon; } set { mDrawIcon = value; Invalidate(); } }
+        /// <summary>
+        /// Set by QuickHelpControl with no icon (Image null, DrawIcon off) and DrawRoundedRect off:
+        /// the panel draws square corners and no icon.
+        /// </summary>
+        public Image Image { get; set; }
+        public int Radius { get; set; }
+        public bool RoundBottom { get; set; }
+        public bool DrawRoundedRect { get; set; }
+        public bool DrawIcon { get; set; }
         public Color ShadowColor { get { return mShadowColor; } set { mShadowColor = value; Invalidate(); } }
         public int ShadowWidth { get { return mShadowWidth; } set { mShadowWidth = value; Invalidate(); } }
         public bool Shadow { get { return mShadow; } set { mShadow = value; Invalidate(); } }
@@ -83,9 +79,9 @@ namespace TaskPanelLibrary
 
         #region Painting
 
-        private GraphicsPath Shape(Rectangle Rect)
+        private static GraphicsPath Shape(Rectangle Rect)
         {
-            return RoundPanel.GetRoundedRect(Rect, mDrawRoundedRect ? mRadius : 0, mRoundBottom);
+            return RoundPanel.GetRoundedRect(Rect, 0, false);
         }
 
         private Brush FillBrush(Rectangle Rect, Color From)
@@ -96,7 +92,7 @@ namespace TaskPanelLibrary
 
         /// <summary>
         /// The shadow first, offset by ShadowWidth; then the body, the title bar clipped to its
-        /// TitleHeight, the border, the icon and the title text.
+        /// TitleHeight, the border and the title text.
         /// </summary>
         private void TitledPanel_Paint(object sender, PaintEventArgs e)
         {
@@ -139,15 +135,8 @@ namespace TaskPanelLibrary
                 }
             }
 
-            int TextX = Rect.X + 8;
-            if (mDrawIcon && mImage != null)
-            {
-                int Side = Math.Max(1, mTitleHeight - 6);
-                e.Graphics.DrawImage(mImage, new Rectangle(Rect.X + 3, Rect.Y + 3, Side, Side));
-                TextX += Side + 3;
-            }
             SizeF TextSize = e.Graphics.MeasureString(Text, mTextFont);
-            PointF TextPoint = new PointF(TextX, Rect.Y + (mTitleHeight - TextSize.Height) / 2.0f);
+            PointF TextPoint = new PointF(Rect.X + 8, Rect.Y + (mTitleHeight - TextSize.Height) / 2.0f);
             if (mTextGlowWidth > 0)
             {
                 using (GraphicsPath TextPath = new GraphicsPath())

@@ -103,17 +103,26 @@ namespace CalteLix
         {
             URL = Element.GetElement("URL", URL);
             T_PAID PaidRead;
-            if (Enum.TryParse(Element.GetElement("Paid", ""), out PaidRead)) { Paid = PaidRead; }
+            if (Enum.TryParse(Element.GetElement("Paid", ""), out PaidRead))
+            {
+                Paid = PaidRead;
+            }
             PageRank = Element.GetElement("PageRank", PageRank);
             IsStandard = Element.GetElement("Standard", IsStandard ? "Yes" : "No") == "Yes";
             IsFast = Element.GetElement("Fast", IsFast ? "Yes" : "No") == "Yes";
             IsGood = Element.GetElement("Good", IsGood ? "Yes" : "No") == "Yes";
             IsSiteRelated = Element.GetElement("SiteRelated", IsSiteRelated ? "Yes" : "No") == "Yes";
             DateTime DateRead;
-            if (DateTime.TryParse(Element.GetElement("Date", ""), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateRead)) { Date = DateRead; }
+            if (DateTime.TryParse(Element.GetElement("Date", ""), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateRead))
+            {
+                Date = DateRead;
+            }
             PageIndex = Element.GetElementAsInt("PageIndex", PageIndex);
             T_DIRECTORY_STATUS StatusRead;
-            if (Enum.TryParse(Element.GetElement("Status", ""), out StatusRead)) { m_Status = StatusRead; }
+            if (Enum.TryParse(Element.GetElement("Status", ""), out StatusRead))
+            {
+                m_Status = StatusRead;
+            }
             m_Message = Element.GetElement("Message", m_Message);
         }
     }

@@ -1,5 +1,6 @@
 /*
- * Supplies the form values for one site, drawn from the choice lists of CurrentSite. A shared cycle index picks the same position in the title, description and name
+ * Supplies the form values for one site, drawn from the choice lists that CSiteData holds
+ * for CurrentSite. A shared cycle index picks the same position in the title, description and name
  * lists, so one submission gets values that belong together. ValueForName maps a form field name
  * to a value and expands random tags for the title, description and email fields. It caches the
  * expanded results so the Returned* properties report what was last handed out. AddCategory and

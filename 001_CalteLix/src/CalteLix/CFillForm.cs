@@ -250,7 +250,7 @@ namespace CalteLix
                 if (Map != null)
                 {
                     // Each entry is an ArrayList of names, one path per entry, compared level by
-                    // level with a choice's StringList.
+                    // level with a choice's Names.
                     ArrayList PreferredChoices = m_DataValues.CategoryChoiceForName(Map.DataFieldName);   //first priority
 
                     //pick the 'best' one

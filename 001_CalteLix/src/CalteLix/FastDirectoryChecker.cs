@@ -303,7 +303,7 @@ namespace CalteLix
 						return;
 					}
 					// URLs that lack the fixed prefix get it prepended, so the domain check,
-					// LoadDirectory and the reported URL all see the same form.
+					// PageChecker.PageFound and the reported URL all see the same form.
 					if (!directoryURLIn.StartsWith(EmbeddedData.sm(314)))
 					{
 						directoryURLIn = EmbeddedData.sm(314) + directoryURLIn;

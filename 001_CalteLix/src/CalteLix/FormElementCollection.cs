@@ -75,8 +75,7 @@ namespace CalteLix
                     }
                 }
 
-                // A start marker that is not in the text (written in another letter case, say)
-                // leaves -1, which IndexOf would reject; the span then starts at the top.
+                // When no start marker is found, the span starts at the top of the text.
                 if (FormStart < 0)
                     FormStart = 0;
 

@@ -331,8 +331,8 @@ namespace CalteLix
 						}
 						else
 						{
-							// A page counts as free only if both the page text and the domain
-							// check agree.
+							// A page counts as free only if both the page text and the form's
+							// radio options (HasFreeOption) agree.
 							if (Checker.IsFreeSubmission() && Session.FormElements.HasFreeOption)
 							{
 								IsFree = true;

@@ -44,9 +44,6 @@ namespace CalteLix
         private string m_ExponentMessage = "";
         private int m_PageLoadTimeoutSecs = 60;
         private int m_SubmitTimeoutSecs = 60;
-        private List<CComboChoice> m_CategoryChoices;
-        private List<CComboChoice> m_PossibleCategoryChoices;
-        private int m_CategoryChoice = -1;
 
         public SubmitPageControl()
         {
@@ -67,10 +64,6 @@ namespace CalteLix
         public int PageLoadTimeoutSecs { get { return m_PageLoadTimeoutSecs; } set { m_PageLoadTimeoutSecs = value; } }
         /// <summary>Seconds a submission may take before SUBMIT_TIMED_OUT.</summary>
         public int SubmitTimeoutSecs { get { return m_SubmitTimeoutSecs; } set { m_SubmitTimeoutSecs = value; } }
-        /// <summary>The category choices FillFields found on the loaded page, the likely ones and the one selected (-1: none).</summary>
-        public List<CComboChoice> CategoryChoices { get { return m_CategoryChoices; } }
-        public List<CComboChoice> PossibleCategoryChoices { get { return m_PossibleCategoryChoices; } }
-        public int CategoryChoice { get { return m_CategoryChoice; } }
 
         /// <summary>True when no directory is in work: nothing started yet, or the last one ended.</summary>
         public bool Free()
@@ -140,7 +133,8 @@ namespace CalteLix
             // A pane given no field data has nothing to fill: the page stays as it loaded.
             if (Data != null)
             {
-                m_CategoryChoice = new CFillForm(Data, Browser, m_DirectoryStatus.PageFields).FillFields(out m_CategoryChoices, out m_PossibleCategoryChoices);
+                List<CComboChoice> CategoryChoices, PossibleCategoryChoices;
+                new CFillForm(Data, Browser, m_DirectoryStatus.PageFields).FillFields(out CategoryChoices, out PossibleCategoryChoices);
             }
             SetState(T_STATE.LOADED);
         }
