@@ -75,6 +75,8 @@ namespace Tests
             Assert.Equal(new[] { "0", "1", "3", "6" }, StandardPRs);
             Assert.Equal(new[] { 2, 1, 1, 1 }, StandardCounts);
             Assert.Equal(new[] { "3" }, CustomPRs);
+            List.DirectoryStats(false, out StandardPRs, out StandardCounts, out CustomPRs, out CustomCounts);
+            Assert.Equal(new[] { "0", "1", "2", "3", "5", "6" }, StandardPRs);
 
             List.SortIntoNewestAtTop();
             Assert.Equal("http://c.com/", List.Statuses[0].URL);
@@ -192,6 +194,7 @@ namespace Tests
             Site.AddToData(Root);
             var Back = new CSiteData();
             Back.ReadFromData(CSimpleXmlElement.LoadXml(Root.TheXml));
+            Back.ReadFromData(CSimpleXmlElement.LoadXml(Root.TheXml));  // a reload replaces, adds nothing
             foreach (var Property in typeof(CSiteData).GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string)))
             {
                 Assert.True(Equals(Property.GetValue(Site), Property.GetValue(Back)), Property.Name);
@@ -266,6 +269,7 @@ namespace Tests
             var Categories = new ArrayList { new ArrayList { "a", "b", "c" }, new ArrayList { "d" } };
             Assert.True(Data.AddCategory(new ArrayList { "e", "f" }, Categories));
             Assert.False(Data.AddCategory(new ArrayList { "a", "b", "c" }, Categories));
+            Assert.False(Data.AddCategory(new ArrayList { "E", "F" }, Categories));
             Assert.False(Data.AddCategory(new ArrayList(), Categories));
             Assert.True(Data.AddCategory(new ArrayList { "g" }, Categories));
             Assert.Equal(new[] { "abc", "ef", "d", "g" }, Categories.Cast<ArrayList>().Select(c => string.Concat(c.Cast<string>())));
@@ -406,6 +410,11 @@ namespace Tests
             Assert.NotEqual("", Values.Entries[Guess].Value);
 
             Assert.Equal(new[] { "arts", "jazz", "music", "banks", "used cars" }, SelectValues.SortCategoriesByLength(Values).Select(e => e.Label));
+
+            Values = new SelectValues(Parse("<select><option value='1'>Music</option><option value='2'>&#160;&#160;Pop</option>" +
+                "<option value='3'>&#160;&#160;&#160;&#160;Indie</option></select>", "//select"));
+            Assert.Equal(new[] { 0, 2, 4 }, Values.Entries.Select(e => e.Level));
+            Assert.Same(Values.Entries[1], Values.ParentOf(Values.Entries[2]));
         }
 
         [Fact]

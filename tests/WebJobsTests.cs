@@ -50,7 +50,12 @@ namespace Tests
                     c.Response.Close();
                     return;
                 }
-                c.Response.AppendHeader("Set-Cookie", c.Request.Url.AbsolutePath == "/truncated" ? "sid=NEW999; path=/" : "sid=abc123; path=/");
+                c.Response.AppendHeader("Set-Cookie", c.Request.Url.AbsolutePath == "/truncated" ? "sid=NEW999; path=/" : "sid=abc123; path=/; Max-Age=60; SameSite=Lax, lang=en");
+                if (c.Request.Url.AbsolutePath == "/sub/form")
+                {
+                    WebServer.Send(c, "<html><body><form><sm13319 sm13326=\"pic.png\"></sm13319></form></body></html>");
+                    return;
+                }
                 ServePages(c);
             }))
             {
@@ -65,7 +70,13 @@ namespace Tests
                 Assert.False(Session.PageTruncated);
 
                 Session.Referrer = "http://referrer.example/form";
-                Session.Post(Server.Root + "free");
+                Session.Post(Server.Root + "sub/form");
+                // The replied form is read against the address posted to; an image in it is
+                // written in the stand-in's keys (see below).
+                Assert.Equal(Server.Root + "sub/pic.png", Session.FormElements.ImageNodes.Single());
+                var Elsewhere = (HttpWebRequest)WebRequest.Create("http://elsewhere.example/");
+                Session.AddCookiesTo(Elsewhere);
+                Assert.Null(Elsewhere.Headers["Cookie"]);
                 Session.Get(Server.Root + "truncated");
                 Assert.True(Session.PageTruncated);
                 Session.Get(Server.Root + "free");
@@ -73,9 +84,9 @@ namespace Tests
                 {
                     "GET /moved cookie= referer=",
                     "GET /free cookie= referer=",
-                    "POST /free cookie=sid=abc123; referer=http://referrer.example/form",
-                    "GET /truncated cookie=sid=abc123; referer=",
-                    "GET /free cookie=sid=NEW999; referer=",
+                    "POST /sub/form cookie=sid=abc123; lang=en; referer=http://referrer.example/form",
+                    "GET /truncated cookie=sid=abc123; lang=en; referer=",
+                    "GET /free cookie=sid=NEW999; lang=en; referer=",
                 }, Seen);
             }
 
@@ -203,6 +214,26 @@ namespace Tests
                 }, Results);
                 Assert.Equal(Server.Root + "never", Addresses.Single());
             }
+
+            // A handler that throws is reported once and one that gives null ends silently.
+            int Asked = 0;
+            var Failures = new List<string>();
+            foreach (bool Throws in new[] { true, false })
+            {
+                var Failing = new ListingFinder(4, "Acme");
+                Failing.NextURL += (ListingFinder f, out string URL, out string PR) =>
+                {
+                    Interlocked.Increment(ref Asked);
+                    if (Throws) { throw new InvalidOperationException(); }
+                    URL = null;
+                    PR = "";
+                };
+                Failing.ListingCondition += (f, Condition, URL, PR, FoundOn) => { lock (Failures) { Failures.Add(Condition + " " + URL); } };
+                Failing.Go();
+            }
+            Thread.Sleep(500);
+            Assert.Equal(2, Asked);
+            Assert.Equal(new[] { "UNABLE_TO_LOAD_URL " }, Failures);
         }
 
         [Fact]

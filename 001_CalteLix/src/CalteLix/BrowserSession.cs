@@ -104,8 +104,9 @@ namespace CalteLix
         public string Post(string url)
         { 
             // The posting flag tells OnPreRequest to send the referrer and to write FormElements
-            // as the request body.
+            // as the request body; the returned page's forms are parsed against this address.
             m_posting = true;
+            m_url = url;
             HtmlDocument doc = HtmlWeb().Load(url, "POST");
             return m_doc.DocumentNode.InnerHtml;
         }
@@ -258,15 +259,18 @@ namespace CalteLix
             {
                 if (this.Cookies.Count > 0)
                 {
-                    // All stored cookies go into one Cookie header as name=value pairs, each
-                    // followed by a semicolon and a space, regardless of their Domain. Example:
-                    // a=1; b=2; is sent for cookies a and b.
+                    // The cookies stored for the request's host go into one Cookie header as
+                    // name=value pairs, each followed by a semicolon and a space. Example: a=1; b=2;
+                    // is sent for cookies a and b.
                     string cookie = "";
                     foreach (Cookie cook in this.Cookies)
                     {
+                        if (!cook.Domain.Equals(request.RequestUri.Host, StringComparison.OrdinalIgnoreCase))
+                            continue;
                         cookie += cook.Name + "=" + cook.Value + "; ";
                     }
-                    request.Headers.Add("Cookie", cookie);
+                    if (cookie != "")
+                        request.Headers.Add("Cookie", cookie);
                 }
             }
         }
@@ -276,9 +280,9 @@ namespace CalteLix
         Dictionary<string, string> ParseCookies(string cookiestring)
         {
             // Removes the httponly and secure flags, splits the header on semicolons and commas,
-            // and keeps the name=value pieces that are not path, expires or domain attributes. The
-            // attribute checks use a lowercased copy, but names and values keep their original
-            // case. Example: a=1;path=/,b=2 gives a=1 and b=2.
+            // and keeps the trimmed name=value pieces that are not path, expires, domain, max-age
+            // or samesite attributes. The attribute checks use a lowercased copy, but names and
+            // values keep their original case. Example: a=1;path=/, b=2 gives a=1 and b=2.
             Dictionary<string, string> cookies = new Dictionary<string, string>();
             string tmp;
             tmp = cookiestring.Replace("httponly", "");
@@ -299,8 +303,12 @@ namespace CalteLix
                         continue;
                     else if (fixedS.StartsWith("domain"))
                         continue;
+                    else if (fixedS.StartsWith("max-age"))
+                        continue;
+                    else if (fixedS.StartsWith("samesite"))
+                        continue;
 
-                    string[] c = s.Split(new char[1] { '=' });
+                    string[] c = s.Trim().Split(new char[1] { '=' });
                     // Only pieces that split into exactly one name and one value are kept, and a
                     // repeated name keeps its first value.
                     if (c.Length == 2 && !cookies.ContainsKey(c[0]))
@@ -357,7 +365,7 @@ namespace CalteLix
         {
             // Get the document
             this.m_doc = doc;
-            // Forms are parsed relative to m_url, which only Get sets.
+            // Forms are parsed relative to m_url, the address last loaded by Get or Post.
             this.Forms = FormCollection.Parse(m_doc, m_url, m_bStrictFree);
             // Use the first form's elements
             if (this.Forms != null)

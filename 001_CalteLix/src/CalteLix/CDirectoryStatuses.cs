@@ -133,8 +133,9 @@ namespace CalteLix
 
             foreach (CDirectoryStatus Status in Statuses)
             {
-                // Only free entries are counted, split into standard and custom tallies.
-                if (Status.Paid == CDirectoryStatus.T_PAID.Free)
+                // With FreeOnly, only free entries are counted; all are split into standard and
+                // custom tallies.
+                if (!FreeOnly || Status.Paid == CDirectoryStatus.T_PAID.Free)
                 {
                     if (Status.IsStandard)
                     {

@@ -303,11 +303,10 @@ namespace CalteLix
                                     bool OK = true;
                                     for (int i = 0; i < CategoryChoice.Count; i++)
                                     {
-                                        // Only the stored entry is lowercased, so a duplicate is
-                                        // detected only when CatNames already holds lowercase
-                                        // strings. Every element must be a string, or the cast
-                                        // throws.
-                                        if (!((string)CategoryChoice[i]).ToLower().Equals((string)CatNames[i]))
+                                        // Both names are lowercased, so a duplicate is found
+                                        // whatever its case. Every element must be a string, or
+                                        // the cast throws.
+                                        if (!((string)CategoryChoice[i]).ToLower().Equals(((string)CatNames[i]).ToLower()))
                                         {
                                             OK = false;
                                             break;

@@ -185,11 +185,13 @@ namespace CalteLix
                 HtmlElement OptionElement = (HtmlElement)Element;
                 //We should only take the selected elements, because this is the place the website is telling us what category is proper in this case.  If they only supply a default, then there is a problem; the only other choice is to take all the options, and that just won't work in some cases
                 String SelectedOption = OptionElement.GetAttribute("selected");
-                // Only options carrying a selected attribute are used. Each becomes the root of a
-                // separate path, with its normalized text first, followed by the OPTION elements
-                // nested inside it, and the paths from all such options are appended in order.
-                if (SelectedOption != null)
+                // Only selected options are used; the read gives "" or "False", not null, for the
+                // others. Each becomes the root of a separate path, with its normalized text first,
+                // followed by the OPTION elements nested inside it, and the paths from all such
+                // options are appended in order.
+                if (!String.IsNullOrEmpty(SelectedOption) && !SelectedOption.Equals("false", StringComparison.OrdinalIgnoreCase))
                 {
+                    SelectedOption = OptionElement.InnerText ?? "";
                     SelectedOption = SelectedOption.Replace(C_PELVIMEX_DIR_UTIL.NB_SPACE, "");
                     SelectedOption = SelectedOption.Replace(">", "");
                     SelectedOption = SelectedOption.ToLower();
@@ -429,6 +431,8 @@ namespace CalteLix
         {
             HtmlElementCollection TheInputs = m_WebBrowser.Document.GetElementsByTagName("INPUT");
 
+            // Without mappings only the scan of the inputs is left.
+            if (m_PageWithFields == null || m_PageWithFields.FieldMappings == null) return HasButtonCalledSubmit();
             foreach (CFieldMapping Map in m_PageWithFields.FieldMappings.FieldMappings)
             {
                 if (Map.FieldType == CFieldMapping.T_FIELD_TYPE.BUTTON)

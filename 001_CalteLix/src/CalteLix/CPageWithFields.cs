@@ -77,6 +77,10 @@ namespace CalteLix
             {
                 return true;
             }
+            else if (p.m_FieldMappings == null)
+            {
+                return false;
+            }
 
             // Return true if the fields match:
             if (m_FieldMappings.FieldMappings.Count != p.m_FieldMappings.FieldMappings.Count)
@@ -115,6 +119,10 @@ namespace CalteLix
             if (m_FieldMappings == null)
             {
                 return true;
+            }
+            if (p.m_FieldMappings == null)
+            {
+                return false;
             }
 
             // Return true if the fields match:

@@ -541,12 +541,13 @@ namespace CalteLix
         // Function to read the site data from an XmlElement
         public void ReadFromData(TorbeTor.CSimpleXmlElement ParentElement)
         {
-            // A null parent leaves every field unchanged. The titles are cleared first so the
-            // title list matches the XML.
+            // A null parent leaves every field unchanged. The titles and descriptions are cleared
+            // first so both lists match the XML.
             if (ParentElement != null)
             {
                 // Clear the current titles
                 m_Titles.Clear();
+                m_Descriptions.Clear();
                 // Get the title
                 TorbeTor.CSimpleXmlElement TitlesElement = ParentElement.GetSimpleXmlElement("Titles");
                 // See how many titles there are in the XmlElement
@@ -659,9 +660,10 @@ namespace CalteLix
                 // Read the categories
                 TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.GetSimpleXmlElement("Categories");
                 // Uses the same nested SubCategory parsing as ReadCategoriesFromData, but the
-                // inner lists go straight into m_Categories.
+                // inner lists replace m_Categories.
                 if (CategoriesElement != null)
                 {
+                    m_Categories.Clear();
                     // Get the number of top-level categories in the root node
                     int NumTopLevelCategories = CategoriesElement.NumberOfElements("SubCategory");
                     // Read each top-level category
@@ -704,9 +706,11 @@ namespace CalteLix
 
                 // Get the meta description
                 TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.GetSimpleXmlElement("MetaDescriptions");
-                // When there is no MetaDescriptions element, the list is left as it is.
+                // When there is no MetaDescriptions element, the list is left as it is; otherwise
+                // it is replaced.
                 if (MetaDescriptionsElement != null)
                 {
+                    m_MetaDescriptions.Clear();
                     int NumMetaDescriptionsRead = MetaDescriptionsElement.NumberOfElements("MetaDescription");
 
                     // Read each one

@@ -38,7 +38,7 @@ namespace CalteLix
 		public delegate void DirectoryConditionHandler(FastDirectoryChecker TheChecker, FastDirectoryChecker.T_DIRECTORY_CONDITION Condition, string URL, int PR, bool HasCaptcha, object Tag);
 		/// <summary>
 		/// The handler fills URL with the next directory and Tag with any caller object; an empty
-		/// URL tells the worker to stop.
+		/// or null URL tells the worker to stop.
 		/// </summary>
 		public delegate void NextURLHandler(FastDirectoryChecker TheChecker, out string URL, out object Tag);
 		private FastDirectoryChecker.DirectoryConditionHandler m_DirectoryConditionEvent;
@@ -298,7 +298,7 @@ namespace CalteLix
 					}
 					string directoryURLIn;
 					this.m_NextURLEvent(this, out directoryURLIn, out this.m_Tag);
-					if (directoryURLIn == "")
+					if (string.IsNullOrEmpty(directoryURLIn))
 					{
 						return;
 					}

@@ -288,9 +288,9 @@ namespace CalteLix
         }
 
         /// <summary>
-        /// Locates the element by searching the raw HTML for its lowercased outer HTML, starting at
-        /// FormStart. The search is case-sensitive, so only text already in lower case matches, and
-        /// an identical element earlier in the span is taken as the position. With FormStart 100
+        /// Locates the element by searching the page text for its lowercased outer HTML, starting at
+        /// FormStart. FormCollection.Parse hands the text over in lower case so that markup with
+        /// capitals matches, and an identical element earlier in the span is taken as the position. With FormStart 100
         /// and FormEnd 500, a match at 250 counts, while a match at 600 or no match (-1) does not.
         /// </summary>
         private bool ElementIsInsideForm(HtmlNode node, int FormStart, int FormEnd)
@@ -350,8 +350,8 @@ namespace CalteLix
         #region Generating HTML Form Submission Values
 
         /// <summary>
-        /// Each pair is written as a separator, the key, a joining string and the URL-encoded
-        /// value; keys are not encoded. An empty collection gives "".
+        /// Each pair is written as a separator, the URL-encoded key, a joining string and the
+        /// URL-encoded value. An empty collection gives "".
         /// </summary>
         public string AssemblePostPayload()
         {
@@ -359,7 +359,7 @@ namespace CalteLix
             foreach (KeyValuePair<string, string> kvp in this)
             {
                 string EncodedValue = System.Web.HttpUtility.UrlEncode(kvp.Value);
-                strPostPayload.Append(EmbeddedData.sm(13167) + kvp.Key + EmbeddedData.sm(2036) + EncodedValue);
+                strPostPayload.Append(EmbeddedData.sm(13167) + System.Web.HttpUtility.UrlEncode(kvp.Key) + EmbeddedData.sm(2036) + EncodedValue);
             }
 
             if (strPostPayload.Length == 0)
@@ -380,11 +380,11 @@ namespace CalteLix
                 Uri FirstURI = new Uri(FirstURL, UriKind.RelativeOrAbsolute);
                 if (FirstURI.IsAbsoluteUri) // OK
                 {
-                    // For URLs with this prefix, the base is rebuilt from sm(378) plus the page's
-                    // host only, which drops the page's path and port.
+                    // For URLs with this prefix, the base is the page's scheme, host and port
+                    // only, which drops the page's path.
                     if (URL.StartsWith(EmbeddedData.sm(450)))
                     {
-                        Uri UrlUri = new Uri(EmbeddedData.sm(378) + FirstURI.DnsSafeHost);
+                        Uri UrlUri = new Uri(FirstURI.GetLeftPart(UriPartial.Authority));
                         Uri CombinedUri = new Uri(UrlUri, URL); // add the URL to it
                         return CombinedUri.ToString(); // this is the combined URL
                     }

@@ -213,8 +213,8 @@ namespace CalteLix
             return false;
         }
         /// <summary>
-        /// Loops until the handler is missing or returns an empty URL. Each failure is reported,
-        /// and the loop then asks for the next address.
+        /// Loops until the handler is missing, returns an empty or null URL, or throws. Each load
+        /// failure is reported, and the loop then asks for the next address.
         /// </summary>
         void bw_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -228,7 +228,7 @@ namespace CalteLix
                     }
                     string TotalURL = "", PR = "100";
                     NextURL(this, out TotalURL, out PR);
-                    if (TotalURL == "")
+                    if (String.IsNullOrEmpty(TotalURL))
                     {
                         return;
                     }
@@ -270,9 +270,10 @@ namespace CalteLix
                 catch (Exception)
                 {
                     // An exception outside the inner handlers, such as one thrown by the NextURL
-                    // handler, is reported with an empty URL and PR "100", and the loop then
-                    // carries on.
+                    // handler, is reported with an empty URL and PR "100", and the loop ends, as
+                    // no next address can be had.
                     FireCondition(T_LISTING_CONDITION.UNABLE_TO_LOAD_URL, "", "100", "");
+                    return;
                 }
             }
         }

@@ -143,9 +143,8 @@ namespace CalteLix
 					{
 						foreach (HtmlNode node in TheImages)
 						{
-							// An img without a src attribute throws here; the catch below then
-							// ends the scan and an empty string is returned.
-							string ImageSrc = node.Attributes["src"].Value.ToLower();
+							// An img without a src attribute reads as "" and the scan goes on.
+							string ImageSrc = node.GetAttributeValue("src", "").ToLower();
 							if (ImageSrc.Contains(ContainsImageSrc))
 							{
 								TheImageURL = ImageSrc;
@@ -163,8 +162,8 @@ namespace CalteLix
 		}
 
 		/// <summary>
-		/// Tries the substrings in a fixed order and returns the first match. Recaptcha is set only
-		/// when the third pattern is the one that matched.
+		/// Tries the substrings in a fixed order and returns the first match. Recaptcha is set when
+		/// the matched address holds the third pattern.
 		/// </summary>
 		public string CaptchaImage(out bool Recaptcha)
 		{
@@ -173,6 +172,7 @@ namespace CalteLix
 			string URL = CaptchaImage("captcha");
 			if (URL != "")
 			{
+				Recaptcha = URL.Contains("recaptcha");
 				return URL;
 			}
 
@@ -410,9 +410,10 @@ namespace CalteLix
 									{ 
 										if (!Href.EndsWith("/"))
 										{
-											// The popup prefix is removed so the rest can be
-											// parsed as a URL.
-											Href = Href.Replace("javascript:popup(\'","");
+											// The popup call around the address is removed so
+											// the rest can be parsed as a URL.
+											if (Href.Contains("javascript:popup(\'"))
+												Href = Href.Replace("javascript:popup(\'","").Split('\'')[0];
 											string TheFullURL = "";
 											try
 											{

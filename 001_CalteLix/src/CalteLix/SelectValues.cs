@@ -160,8 +160,7 @@ namespace CalteLix
         /// <summary>
         /// Counts "&amp;nbsp;" entities with repeated IndexOf calls, each starting one past the
         /// last hit, so "&amp;nbsp;&amp;nbsp;&amp;nbsp;sedans" gives 3. When there is no
-        /// "&amp;nbsp;", the result is 1 if "&amp;#160;" appears at all and 0 otherwise, however
-        /// many "&amp;#160;" there are.
+        /// "&amp;nbsp;", the "&amp;#160;" entities are counted instead.
         /// </summary>
         private static int NumberOfOccurances(string s)
         {
@@ -176,7 +175,7 @@ namespace CalteLix
 
                 if (currloc != -1)
                 {
-                    return 1;
+                    return s.Split(new string[] { "&#160;" }, StringSplitOptions.None).Length - 1;
                 }
                 else
                 {

@@ -54,6 +54,7 @@ namespace CalteLix
             }
 
             string ResponseURL = Response.ResponseUri.ToString();
+            Response.Close();
 
             // Compares the final address with the requested one, ignoring case; only a differing
             // address is checked against the page patterns.
