@@ -150,11 +150,11 @@ namespace Tests
                     var GiveUp = DateTime.Now.AddSeconds(30);
                     Poll.Tick += (s, e) =>
                     {
-                        Control[] Counter = Form.Controls.Find("m_lblTotalDownloadedEmails", true);
+                        Control[] Counter = Form.Controls.Find("m_lblProgressCounter", true);
                         if (Counter[0].Text.StartsWith("Finished"))
                         {
                             Poll.Stop();
-                            Labels.AddRange(new[] { "m_lblTotalDownloadedEmails", "m_lblTotalDownloadedLinks" }.Select(n => Form.Controls.Find(n, true)[0].Text));
+                            Labels.AddRange(new[] { "m_lblProgressCounter", "m_lblTotalDownloadedLinks" }.Select(n => Form.Controls.Find(n, true)[0].Text));
                             Labels.AddRange(Form.Controls.Find("m_lstListOfLinks", true).Cast<ListBox>().Single().Items.Cast<string>());
                             ((Button)Form.Controls.Find("m_btnCancel", true)[0]).PerformClick();
                         }

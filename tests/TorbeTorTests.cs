@@ -182,6 +182,11 @@ namespace Tests
             Assert.Equal(Account.Port, Back.Port);
             Assert.Equal(Account.Username, Back.Username);
             Assert.Equal(Account.Password, Back.Password);
+            Assert.DoesNotContain(">pw<", Root.TheXml);
+            var Old = new CSimpleXmlElement("Settings");
+            Old.AddChildElement(SLLib.StringTable.ps(13972), "saved in clear");
+            Back.ReadFromData(Old);
+            Assert.Equal("saved in clear", Back.Password);
             // UseSSL cannot round-trip here: AddToData writes it as one of two hidden strings
             // (StringTable.ps 11622 / 2318, whose text is not shipped), while ReadFromData wants
             // the integer 1; the stand-in keys are no integers, so it is not asserted.
@@ -226,6 +231,7 @@ namespace Tests
                     View.BeginUpdate();
                     View.AddRow(true, 0, new[] { "", "alpha", "3" }, "A");
                     View.AddRow(false, 0, new[] { "", "beta", "5" }, "B");
+                    View.UpdateRow(new[] { "", "alpha", "3" }, "A");
                     Assert.Equal(0, View.Count);
                     View.EndUpdate();
                     View.AddRow(new[] { "x", "gamma", "1" }, "C");

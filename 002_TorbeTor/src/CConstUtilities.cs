@@ -350,9 +350,7 @@ namespace TorbeTor
             }
             else
             {
-                // Writes the same label as SetCurrentLineText, so whichever runs last is what
-                // shows.
-                m_lblTotalDownloadedEmails.Text = ProgressString;
+                m_lblProgressCounter.Text = ProgressString;
                 this.Refresh();
             }
         }

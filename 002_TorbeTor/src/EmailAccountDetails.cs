@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Text;
 using System.Windows.Forms;
 using SLLib;
 using AssemblyMetadata;
@@ -116,8 +117,9 @@ namespace TorbeTor
                     = ParentElement.AddChildElement (StringTable.ps(13942), this.UseSSL ? StringTable.ps(11622) : StringTable.ps(2318) );
                 CSimpleXmlElement XMLUsername
                     = ParentElement.AddChildElement (StringTable.ps(13955), this.Username);
+                // The password is stored encrypted for the current user, never as clear text.
                 CSimpleXmlElement XMLPassword
-                    = ParentElement.AddChildElement (StringTable.ps(13972), this.Password);
+                    = ParentElement.AddChildElement (StringTable.ps(13972), Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(this.Password), null, DataProtectionScope.CurrentUser)));
             }
         }
 
@@ -137,7 +139,16 @@ namespace TorbeTor
                 // Only a stored value of 1 enables SSL.
                 this.UseSSL    = ParentElement.GetElementAsInt(StringTable.ps(13942),  0) == 1;
                 this.Username  = ParentElement.GetElement(StringTable.ps(13955), "");
-                this.Password  = ParentElement.GetElement(StringTable.ps(13972), "");
+                string StoredPassword = ParentElement.GetElement(StringTable.ps(13972), "");
+                try
+                {
+                    this.Password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(StoredPassword), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception)
+                {
+                    // Settings saved before the password was encrypted hold it as clear text.
+                    this.Password = StoredPassword;
+                }
             }
         }
 

@@ -201,9 +201,8 @@ namespace TorbeTor
             // BeginUpdate and one EndUpdate.
             mList.Clear();
             mListControl.BeginUpdate();
-            // ItemChanged stays detached for the whole batch. EndUpdate adds it back without
-            // removing it first, so an EndUpdate with no matching BeginUpdate leaves
-            // OnItemChangedEvent subscribed twice.
+            // ItemChanged stays detached for the whole batch. EndUpdate removes it before adding
+            // it back, so it is never subscribed twice.
             mListControl.ItemChanged -= new ChangedEventHandler(this.OnItemChangedEvent);
         }
 
@@ -238,7 +237,9 @@ namespace TorbeTor
             mList.Clear();
             mListControl.EndUpdate();
             // This reattaches the handler even if TrackItemChanges was set to false. Clear,
-            // ClearRows and UpdateRow do the same.
+            // ClearRows and UpdateRow do the same. Removing it first keeps one subscription when
+            // one of those ran inside the batch.
+            mListControl.ItemChanged -= new ChangedEventHandler(this.OnItemChangedEvent);
             mListControl.ItemChanged += new ChangedEventHandler(this.OnItemChangedEvent);
         }
 
@@ -609,7 +610,7 @@ namespace TorbeTor
                 else
                 {
                     // A host handler has to accept a null Tag here.
-                    if (RowClickedEvent != null)
+                    if (RowClickedEvent != null & !mBlockEvents)
                     {
                         RowClickedEvent(this, value, null);
                     }

@@ -26,7 +26,7 @@ namespace AssemblyMetadata
         public const int WmPrint = 791;
         public const int SwShowMinimized = 2;
         public const int WmShowWindow = 24;
-        public const int WmPrintClientArea = 482;
+        public const int WmPrintClientArea = 792;
         public const int SwHide = 0;
         public const int SwShowNoActivate = 4;
         public const int MinusFourOffset = -4;
