@@ -78,6 +78,11 @@ namespace Tests
                     Bitmap T = Draw(Titled);
                     Near(Color.Red, T.GetPixel(100, 3));        // the title strip
                     Near(Color.Blue, T.GetPixel(100, 100));     // the body
+                    Titled.TopPadding = 40;
+                    Titled.ShowTitle = false;
+                    Near(Color.Blue, Draw(Titled).GetPixel(100, 40));   // no separator under a hidden title
+                    Titled.ShowTitle = true;
+                    Assert.Equal(40, Titled.TopPadding);
 
                     var Panel = Help.Controls.OfType<TitledPanel>().Single();
                     Bitmap H = Draw(Panel);
@@ -85,6 +90,10 @@ namespace Tests
                     Near(Panel.FormBorderColor, H.GetPixel(200, 45));   // the body under the band
                     Near(Panel.ShadowColor, H.GetPixel(Panel.Width - 3, Panel.Height - 3));
                     Near(Panel.BorderColor, H.GetPixel(0, 100));
+                    Help.Location = new Point(50, 60);
+                    Help.Width = 300;
+                    PictureBox Icon = Panel.Controls.OfType<PictureBox>().Single();
+                    Assert.Equal(new Point(Panel.Width - Icon.Width - 5, 3), Icon.Location);
                 }
             });
         }

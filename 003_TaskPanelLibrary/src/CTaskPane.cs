@@ -424,7 +424,7 @@ namespace TaskPanelLibrary
 
             OldClip = e.Graphics.Clip;
             NewClip = new Rectangle(0, 0, R.Width + 1, TopMargin() + 1);
-            e.Graphics.Clip = new Region(NewClip);
+            e.Graphics.SetClip(NewClip);
 
             GraphicsPath GP = GetRoundedRect(R, _Radius);
             LGB = new LinearGradientBrush(new Point(0, 0), new Point(R.Width, R.Height), _TitleFromColor, _TitleToColor);
@@ -432,6 +432,7 @@ namespace TaskPanelLibrary
             // The previous clip is restored before the title text is drawn, so the text is not cut
             // to the band.
             e.Graphics.Clip = OldClip;
+            OldClip.Dispose();
 
             using (Brush myBrush = new SolidBrush(ForeColor))
             {

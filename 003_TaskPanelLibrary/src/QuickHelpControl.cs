@@ -24,9 +24,8 @@ namespace TaskPanelLibrary
             AfterInit();
 
 
-            // The icon is placed 5 pixels in from the right edge and 3 pixels down, using this
-            // control's Right and Top, which are its position in the parent.
-            PictureBox1.Location = new Point(Right - PictureBox1.Width - 5, Top + 3);
+            // The icon is placed 5 pixels in from the panel's right edge and 3 pixels down.
+            PictureBox1.Location = new Point(TitledPanel1.Width - PictureBox1.Width - 5, 3);
         }
 
         protected override void Dispose(bool disposing)
@@ -119,7 +118,7 @@ namespace TaskPanelLibrary
         /// </summary>
         private void TitledPanel1_SizeChanged(object sender, EventArgs e)
         {
-            PictureBox1.Location = new Point(Right - PictureBox1.Width - 5, Top + 3);
+            PictureBox1.Location = new Point(TitledPanel1.Width - PictureBox1.Width - 5, 3);
         }
 
         #endregion Event Procedures

@@ -309,6 +309,7 @@ namespace TaskPanelLibrary
                 GraphicsPath GP = GetRoundedRect(ShadowRect, _Radius, this.RoundBottom);
                 e.Graphics.FillPath(b, GP);
                 GP.Dispose();
+                b.Dispose();
                 // The face is cut by ShadowWidth so the offset shadow shows along the right and
                 // bottom edges.
                 FillRect.Height -= this.ShadowWidth;
@@ -333,6 +334,7 @@ namespace TaskPanelLibrary
             GraphicsPath gPath = GetRoundedRect(FillRect, _Radius, this.RoundBottom);
             e.Graphics.FillPath(gradBrush, gPath);
             gradBrush.Dispose();
+            gPath.Dispose();
         } //UserControl1_Paint
 
         #endregion Events

@@ -143,10 +143,10 @@ namespace TaskPanelLibrary
             set
             {
                 this.mShowTitle = value;
-                // Assigning TopPadding to itself reruns its setter so DockPadding switches between
-                // the title height and the border width; the getter already returns BorderWidth
-                // when the title is hidden, which the setter then stores.
-                TopPadding = this.TopPadding;
+                // Assigning the stored title height reruns the TopPadding setter so DockPadding
+                // switches between the title height and the border width, and the title height
+                // is kept for when the title shows again.
+                TopPadding = this.mTopPadding;
                 Invalidate();
             }
         }
@@ -158,9 +158,9 @@ namespace TaskPanelLibrary
 			set
 			{
 				mRadius = value;
-				// The title strip is kept at least as tall as the corner radius; unlike the
-				// TopPadding setter, this does not update DockPadding.
-				if (mRadius > mTopPadding) {mTopPadding = mRadius; }
+				// The title strip is kept at least as tall as the corner radius, through the
+				// TopPadding setter so DockPadding follows.
+				if (mRadius > mTopPadding) {TopPadding = mRadius; }
 				Invalidate();
 			}
 		}
@@ -516,7 +516,7 @@ namespace TaskPanelLibrary
             // Clipping to the title strip, then drawing a shape twice as tall with no bottom
             // rounding, gives rounded top corners and a straight bottom edge at the separator.
             Region OldClip = e.Graphics.Clip;
-            e.Graphics.Clip = new Region(TitleArea);
+            e.Graphics.SetClip(TitleArea);
             //The title should exend below
             TitleArea.Height = TitleArea.Height + TopPadding;
 
@@ -543,6 +543,7 @@ namespace TaskPanelLibrary
             e.Graphics.FillPath(gBrush, TitlePath);
             //Release resources
             e.Graphics.Clip = OldClip;
+            OldClip.Dispose();
             // The clip is restored before the border is drawn so the border is not limited to the
             // title area.
             TitlePath.Dispose();
@@ -559,9 +560,9 @@ namespace TaskPanelLibrary
             e.Graphics.DrawPath(BorderPen, graPath);
             //Draw the line below the Title
             PointF StartPoint = new PointF(rect.X, rect.Y + mTopPadding);
-            // The separator is drawn at mTopPadding even when the title is hidden.
+            // The separator, like the title text, is drawn only while the title shows.
             PointF EndPoint = new PointF(rect.X + rect.Width - 1, StartPoint.Y);
-            e.Graphics.DrawLine(BorderPen, StartPoint, EndPoint);
+            if (ShowTitle) { e.Graphics.DrawLine(BorderPen, StartPoint, EndPoint); }
             BorderPen.Dispose();
             //Release resources
             graPath.Dispose();
@@ -575,7 +576,7 @@ namespace TaskPanelLibrary
             titlePoint.X = titlePoint.X + ImageX;
             titlePoint.Y = titlePoint.Y + PicturePad;
 			SolidBrush TitleBrush = new SolidBrush(mTitleTextColor);
-            e.Graphics.DrawString(this.mTitle, this.mFont, TitleBrush, titlePoint);
+            if (ShowTitle) { e.Graphics.DrawString(this.mTitle, this.mFont, TitleBrush, titlePoint); }
 			TitleBrush.Dispose();
 			#endregion
 
