@@ -118,8 +118,10 @@ namespace TorbeTor
                 CSimpleXmlElement XMLUsername
                     = ParentElement.AddChildElement (StringTable.ps(13955), this.Username);
                 // The password is stored encrypted for the current user, never as clear text.
+                byte[] ProtectedPassword
+                    = ProtectedData.Protect(Encoding.UTF8.GetBytes(this.Password), null, DataProtectionScope.CurrentUser);
                 CSimpleXmlElement XMLPassword
-                    = ParentElement.AddChildElement (StringTable.ps(13972), Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(this.Password), null, DataProtectionScope.CurrentUser)));
+                    = ParentElement.AddChildElement (StringTable.ps(13972), Convert.ToBase64String(ProtectedPassword));
             }
         }
 

@@ -288,10 +288,11 @@ namespace CalteLix
         }
 
         /// <summary>
-        /// Locates the element by searching the page text for its lowercased outer HTML, starting at
-        /// FormStart. FormCollection.Parse hands the text over in lower case so that markup with
-        /// capitals matches, and an identical element earlier in the span is taken as the position. With FormStart 100
-        /// and FormEnd 500, a match at 250 counts, while a match at 600 or no match (-1) does not.
+        /// Locates the element by searching the page text for its lowercased outer HTML, starting
+        /// at FormStart. FormCollection.Parse hands the text over in lower case so that markup
+        /// with capitals matches, and an identical element earlier in the span is taken as the
+        /// position. With FormStart 100 and FormEnd 500, a match at 250 counts, while a match at
+        /// 600 or no match (-1) does not.
         /// </summary>
         private bool ElementIsInsideForm(HtmlNode node, int FormStart, int FormEnd)
         {
