@@ -237,10 +237,9 @@ namespace TorbeTor
             mList.Clear();
             mListControl.EndUpdate();
             // This reattaches the handler even if TrackItemChanges was set to false. Clear,
-            // ClearRows and UpdateRow do the same. Removing it first keeps one subscription when
-            // one of those ran inside the batch.
-            mListControl.ItemChanged -= new ChangedEventHandler(this.OnItemChangedEvent);
-            mListControl.ItemChanged += new ChangedEventHandler(this.OnItemChangedEvent);
+            // ClearRows and UpdateRow do the same. Going through TrackItemChanges keeps one
+            // subscription when one of those ran inside the batch.
+            TrackItemChanges = true;
         }
 
         // Add a row with no checkbox
