@@ -26,9 +26,6 @@ namespace CalteLix
 			public delegate void BrowserLoadedHandler(object sender);
 			private CDirectoryStatus m_Directory;
 			private WebBrowser m_Browser = new WebBrowser();
-			private BrowserLoadedHandler m_BrowserLoadedEvent;
-			private BrowserLoadedHandler m_SubmittedEvent;
-			private BrowserLoadedHandler m_SubmittingEvent;
 			/// <summary>
 			/// True once the current page has fully completed; cleared by Navigate and by any
 			/// navigation that starts after that.
@@ -41,12 +38,12 @@ namespace CalteLix
 			private bool m_Submitting;
 			private void BrowserProgressChanged(object sender, WebBrowserProgressChangedEventArgs e)
 			{
-				if (this.m_ProgressChangedEvent != null)
+				if (this.ProgressChanged != null)
 				{
 					// Converts the control's raw progress into a percentage: CurrentProgress 50 of
 					// MaximumProgress 200 gives 50 * 100 / 200 = 25. The value is computed in
 					// float and the cast truncates it toward zero.
-					this.m_ProgressChangedEvent(this, (int)(e.CurrentProgress * 100f / e.MaximumProgress));
+					this.ProgressChanged(this, (int)(e.CurrentProgress * 100f / e.MaximumProgress));
 				}
 			}
 			private void NewWindowHandler(object sender, System.ComponentModel.CancelEventArgs e)
@@ -61,113 +58,11 @@ namespace CalteLix
 				// the load.
 				this.m_Browser.ScriptErrorsSuppressed = true;
 			}
-			public event CWebBrowserPool.T_BROWSER.BrowserLoadedHandler BrowserLoaded
-			{
-				// Lock-free subscription: reads the current delegate list, builds the combined
-				// list, and stores it only if the field still holds what was read; if another
-				// thread changed it meanwhile, CompareExchange returns that new value and the loop
-				// retries with it. The other accessors in this file follow the same pattern, using
-				// Delegate.Remove or other fields.
-				add
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_BrowserLoadedEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_BrowserLoadedEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Combine(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-				remove
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_BrowserLoadedEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_BrowserLoadedEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Remove(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-			}
-			public event CWebBrowserPool.T_BROWSER.BrowserLoadedHandler Submitted
-			{
-				add
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_SubmittedEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_SubmittedEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Combine(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-				remove
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_SubmittedEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_SubmittedEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Remove(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-			}
-			public event CWebBrowserPool.T_BROWSER.BrowserLoadedHandler Submitting
-			{
-				add
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_SubmittingEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_SubmittingEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Combine(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-				remove
-				{
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler = this.m_SubmittingEvent;
-					CWebBrowserPool.T_BROWSER.BrowserLoadedHandler browserLoadedHandler2;
-					do
-					{
-						browserLoadedHandler2 = browserLoadedHandler;
-						browserLoadedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.BrowserLoadedHandler>(ref this.m_SubmittingEvent, (CWebBrowserPool.T_BROWSER.BrowserLoadedHandler)System.Delegate.Remove(browserLoadedHandler2, value), browserLoadedHandler);
-					}
-					while (browserLoadedHandler != browserLoadedHandler2);
-				}
-			}
+			public event BrowserLoadedHandler BrowserLoaded;
+			public event BrowserLoadedHandler Submitted;
+			public event BrowserLoadedHandler Submitting;
 			public delegate void ProgressChangedHandler(object sender, int PercentLoaded);
-			private CWebBrowserPool.T_BROWSER.ProgressChangedHandler m_ProgressChangedEvent;
-			public event CWebBrowserPool.T_BROWSER.ProgressChangedHandler ProgressChanged
-			{
-				add
-				{
-					CWebBrowserPool.T_BROWSER.ProgressChangedHandler progressChangedHandler = this.m_ProgressChangedEvent;
-					CWebBrowserPool.T_BROWSER.ProgressChangedHandler progressChangedHandler2;
-					do
-					{
-						progressChangedHandler2 = progressChangedHandler;
-						progressChangedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.ProgressChangedHandler>(ref this.m_ProgressChangedEvent, (CWebBrowserPool.T_BROWSER.ProgressChangedHandler)System.Delegate.Combine(progressChangedHandler2, value), progressChangedHandler);
-					}
-					while (progressChangedHandler != progressChangedHandler2);
-				}
-				remove
-				{
-					CWebBrowserPool.T_BROWSER.ProgressChangedHandler progressChangedHandler = this.m_ProgressChangedEvent;
-					CWebBrowserPool.T_BROWSER.ProgressChangedHandler progressChangedHandler2;
-					do
-					{
-						progressChangedHandler2 = progressChangedHandler;
-						progressChangedHandler = System.Threading.Interlocked.CompareExchange<CWebBrowserPool.T_BROWSER.ProgressChangedHandler>(ref this.m_ProgressChangedEvent, (CWebBrowserPool.T_BROWSER.ProgressChangedHandler)System.Delegate.Remove(progressChangedHandler2, value), progressChangedHandler);
-					}
-					while (progressChangedHandler != progressChangedHandler2);
-				}
-			}
+			public event ProgressChangedHandler ProgressChanged;
 			public CDirectoryStatus Directory
 			{
 				get
@@ -334,9 +229,9 @@ namespace CalteLix
 				{
 					this.m_BrowserLoaded = false;
 					this.m_Submitting = true;
-					if (this.m_SubmittingEvent != null)
+					if (this.Submitting != null)
 					{
-						this.m_SubmittingEvent(this);
+						this.Submitting(this);
 					}
 				}
 			}
@@ -350,16 +245,16 @@ namespace CalteLix
 					this.m_BrowserLoaded = true;
 					if (this.m_Submitting)
 					{
-						if (this.m_SubmittedEvent != null)
+						if (this.Submitted != null)
 						{
-							this.m_SubmittedEvent(this);
+							this.Submitted(this);
 						}
 					}
 					else
 					{
-						if (this.m_BrowserLoadedEvent != null)
+						if (this.BrowserLoaded != null)
 						{
-							this.m_BrowserLoadedEvent(this);
+							this.BrowserLoaded(this);
 						}
 					}
 					// Cleared after either event is raised, so a later navigation away from this

@@ -20,9 +20,9 @@ namespace CalteLix
 	public class FastDirectoryChecker
 	{
 		/// <summary>
-		/// FOUND_FAST is a free form whose submission is automatic, FOUND_SEMI_AUTO is a free form
-		/// that is not automatic, and PAID_RECIPROCAL is a form that is not free, all as decided in
-		/// WorkerFunc from PageFound's flags.
+		/// FOUND_FAST is a free form whose category list can be filled automatically,
+		/// FOUND_SEMI_AUTO is a free form without such a list, and PAID_RECIPROCAL is a form that
+		/// is not free, all as decided in WorkerFunc from PageFound's flags.
 		/// </summary>
 		public enum T_DIRECTORY_CONDITION
 		{
@@ -41,8 +41,8 @@ namespace CalteLix
 		/// or null URL tells the worker to stop.
 		/// </summary>
 		public delegate void NextURLHandler(FastDirectoryChecker TheChecker, out string URL, out object Tag);
-		private FastDirectoryChecker.DirectoryConditionHandler m_DirectoryConditionEvent;
-		private FastDirectoryChecker.NextURLHandler m_NextURLEvent;
+		public event DirectoryConditionHandler DirectoryCondition;
+		public event NextURLHandler NextURL;
 		private int m_ID = -1;
 		private string m_Log = "";
 		private WebClient m_WebClient = new WebClient();
@@ -62,56 +62,6 @@ namespace CalteLix
 		private CFillForm m_FillForm;
 		private BackgroundWorker m_Worker;
 		private bool m_CheckDomainTypesAndCategories;
-		public event FastDirectoryChecker.DirectoryConditionHandler DirectoryCondition
-		{
-			add
-			{
-				FastDirectoryChecker.DirectoryConditionHandler directoryConditionHandler = this.m_DirectoryConditionEvent;
-				FastDirectoryChecker.DirectoryConditionHandler directoryConditionHandler2;
-				do
-				{
-					directoryConditionHandler2 = directoryConditionHandler;
-					directoryConditionHandler = System.Threading.Interlocked.CompareExchange<FastDirectoryChecker.DirectoryConditionHandler>(ref this.m_DirectoryConditionEvent, (FastDirectoryChecker.DirectoryConditionHandler)System.Delegate.Combine(directoryConditionHandler2, value), directoryConditionHandler);
-				}
-				while (directoryConditionHandler != directoryConditionHandler2);
-			}
-			remove
-			{
-				FastDirectoryChecker.DirectoryConditionHandler directoryConditionHandler = this.m_DirectoryConditionEvent;
-				FastDirectoryChecker.DirectoryConditionHandler directoryConditionHandler2;
-				do
-				{
-					directoryConditionHandler2 = directoryConditionHandler;
-					directoryConditionHandler = System.Threading.Interlocked.CompareExchange<FastDirectoryChecker.DirectoryConditionHandler>(ref this.m_DirectoryConditionEvent, (FastDirectoryChecker.DirectoryConditionHandler)System.Delegate.Remove(directoryConditionHandler2, value), directoryConditionHandler);
-				}
-				while (directoryConditionHandler != directoryConditionHandler2);
-			}
-		}
-		public event FastDirectoryChecker.NextURLHandler NextURL
-		{
-			add
-			{
-				FastDirectoryChecker.NextURLHandler nextURLHandler = this.m_NextURLEvent;
-				FastDirectoryChecker.NextURLHandler nextURLHandler2;
-				do
-				{
-					nextURLHandler2 = nextURLHandler;
-					nextURLHandler = System.Threading.Interlocked.CompareExchange<FastDirectoryChecker.NextURLHandler>(ref this.m_NextURLEvent, (FastDirectoryChecker.NextURLHandler)System.Delegate.Combine(nextURLHandler2, value), nextURLHandler);
-				}
-				while (nextURLHandler != nextURLHandler2);
-			}
-			remove
-			{
-				FastDirectoryChecker.NextURLHandler nextURLHandler = this.m_NextURLEvent;
-				FastDirectoryChecker.NextURLHandler nextURLHandler2;
-				do
-				{
-					nextURLHandler2 = nextURLHandler;
-					nextURLHandler = System.Threading.Interlocked.CompareExchange<FastDirectoryChecker.NextURLHandler>(ref this.m_NextURLEvent, (FastDirectoryChecker.NextURLHandler)System.Delegate.Remove(nextURLHandler2, value), nextURLHandler);
-				}
-				while (nextURLHandler != nextURLHandler2);
-			}
-		}
 		public int ID
 		{
 			get
@@ -156,14 +106,9 @@ namespace CalteLix
 								{
 									Image.FromStream(responseStream);
 									streamReader.Close();
-									Monitor.Enter(this);
-									try
+									lock (this)
 									{
 										FastDirectoryChecker.NumPictures++;
-									}
-									finally
-									{
-										Monitor.Exit(this);
 									}
 								}
 								responseStream.Close();
@@ -185,7 +130,7 @@ namespace CalteLix
 		/// </summary>
 		private void DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION Condition, string URL, bool HasCaptcha)
 		{
-			if (this.m_DirectoryConditionEvent != null)
+			if (this.DirectoryCondition != null)
 			{
 				int pR = 0;
 				if (this.UpdatePR && Condition != FastDirectoryChecker.T_DIRECTORY_CONDITION.NOT_FOUND)
@@ -206,7 +151,7 @@ namespace CalteLix
 					// thread, not the UI.
 					Thread.Sleep(1500);
 				}
-				this.m_DirectoryConditionEvent(this, Condition, URL, pR, HasCaptcha, this.m_Tag);
+				this.DirectoryCondition(this, Condition, URL, pR, HasCaptcha, this.m_Tag);
 			}
 		}
 		public bool CaptureCaptchas
@@ -292,12 +237,12 @@ namespace CalteLix
 			{
 				try
 				{
-					if (this.m_NextURLEvent == null)
+					if (this.NextURL == null)
 					{
 						return;
 					}
 					string directoryURLIn;
-					this.m_NextURLEvent(this, out directoryURLIn, out this.m_Tag);
+					this.NextURL(this, out directoryURLIn, out this.m_Tag);
 					if (string.IsNullOrEmpty(directoryURLIn))
 					{
 						return;
@@ -315,17 +260,18 @@ namespace CalteLix
 						this.DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION.NOT_SUPPORTED_DOMAIN_TYPE, directoryURLIn, false);
 						continue;
 					}
-					bool formFound;
+					bool isSubmitPage;
 					bool isFree;
 					bool hasCaptcha;
-					bool otherFlag;
+					bool semiAuto;
 					bool pageTruncated;
-					bool isAutomatic;
-					string formURL;
+					bool hasCategoryField;
+					string captchaURL;
 					// PageFound reports through out flags whether the page was reached,
-					// whether a submission form was found, whether it is free and automatic,
-					// whether it has a captcha and whether the page was cut short.
-					bool pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, directoryURLIn, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
+					// whether a submission form was found, whether it is free, whether it has
+					// a captcha, whether the page was cut short and whether it has a category
+					// list to choose from.
+					bool pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, directoryURLIn, out isSubmitPage, out isFree, out hasCaptcha, out semiAuto, out pageTruncated, out captchaURL, out hasCategoryField);
 					if (!pageFound)
 					{
 						this.DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION.NOT_FOUND, directoryURLIn, false);
@@ -333,14 +279,14 @@ namespace CalteLix
 					else
 					{
 						// Decision order for a found form: not free gives PAID_RECIPROCAL; free
-						// but not automatic gives FOUND_SEMI_AUTO; free and automatic gives
+						// without a category list gives FOUND_SEMI_AUTO; free with one gives
 						// BAD_CATEGORY when the category check is on and matches, and FOUND_FAST
 						// otherwise.
-						if (formFound)
+						if (isSubmitPage)
 						{
 							if (isFree)
 							{
-								if (isAutomatic)
+								if (hasCategoryField)
 								{
 									bool badCategory = false;
 									if (this.m_CheckDomainTypesAndCategories && this.HasBadCategory())
@@ -382,12 +328,12 @@ namespace CalteLix
 								// is made; otherwise the original URL is reported as
 								// FOUND_PAGE_TRUNCATED when the second page was cut short, and as
 								// FOUND_NOT_FAST otherwise.
-								pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, otherDirectoryURL, out formFound, out isFree, out hasCaptcha, out otherFlag, out pageTruncated, out formURL, out isAutomatic);
-								if (pageFound && formFound)
+								pageFound = PageChecker.PageFound(this.m_BrowserSession, this.m_PageChecker, otherDirectoryURL, out isSubmitPage, out isFree, out hasCaptcha, out semiAuto, out pageTruncated, out captchaURL, out hasCategoryField);
+								if (pageFound && isSubmitPage)
 								{
 									if (isFree)
 									{
-										if (isAutomatic)
+										if (hasCategoryField)
 										{
 											this.DoDirectoryConditionCallback(FastDirectoryChecker.T_DIRECTORY_CONDITION.FOUND_FAST, otherDirectoryURL, hasCaptcha);
 										}
