@@ -86,7 +86,7 @@ namespace TorbeTor
             this.ButtonCancel.TabIndex = 6;
             this.ButtonCancel.Text = "Cancel";
             this.ButtonCancel.UseVisualStyleBackColor = true;
-            this.ButtonCancel.Click += new System.EventHandler(this.Button1_Click);
+            this.ButtonCancel.Click += new System.EventHandler(this.ButtonCancel_Click);
 
             this.labelChecking.AutoSize = true;
             this.labelChecking.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -397,7 +397,7 @@ namespace TorbeTor
         }
 
         //Handler for Cancel button
-        private void Button1_Click(object sender, EventArgs e)
+        private void ButtonCancel_Click(object sender, EventArgs e)
         {
             timer1.Enabled = false;
             DialogResult = DialogResult.Cancel;

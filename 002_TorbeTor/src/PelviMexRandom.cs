@@ -12,7 +12,7 @@ namespace TorbeTor {
 		/// <summary>
 		/// Shared by every instance, so all callers lock this one generator.
 		/// </summary>
-		static private Random no = new Random();
+		static private Random generator = new Random();
 		/// <summary>
 		///    Returns a pseudorandom value.
 		/// </summary>
@@ -20,9 +20,9 @@ namespace TorbeTor {
 		/// <returns>value from 0 up to, but not including, Max.</returns>
 		public Int32 Next(Int32 Max) {
 			Int32 res;
-			lock (no) {												//lock all others out
+			lock (generator) {												//lock all others out
 				// Max of 0 returns 0; negative Max throws ArgumentOutOfRangeException.
-				res = no.Next(Max);
+				res = generator.Next(Max);
 			}
 			return res;
 		}

@@ -9,13 +9,13 @@ namespace CalteLix
     public class CConfig
     {
         private List<string> m_StopSubmitWords;
-        private List<string> m_CapchTStrings;
+        private List<string> m_CaptchaStrings;
 
         /// <summary>Both lists are matched against lowercased page text, so give them in lower case.</summary>
-        public CConfig(List<string> StopSubmitWords, List<string> CapchTStrings)
+        public CConfig(List<string> StopSubmitWords, List<string> CaptchaStrings)
         {
             m_StopSubmitWords = StopSubmitWords;
-            m_CapchTStrings = CapchTStrings;
+            m_CaptchaStrings = CaptchaStrings;
         }
 
         public List<string> GetStopSubmitWords()
@@ -23,9 +23,9 @@ namespace CalteLix
             return m_StopSubmitWords;
         }
 
-        public List<string> GetCapchTStrings()
+        public List<string> GetCaptchaStrings()
         {
-            return m_CapchTStrings;
+            return m_CaptchaStrings;
         }
     }
 }

@@ -123,8 +123,8 @@ namespace CalteLix
 			{
 				return false;
 			}
-			CFieldMapping cFieldMapping = obj as CFieldMapping;
-			return cFieldMapping != null && this.Equals(cFieldMapping);
+			CFieldMapping mapping = obj as CFieldMapping;
+			return mapping != null && this.Equals(mapping);
 		}
 		/// <summary>
 		/// Compares the data name, type and HTML name only. The ID is ignored, so a mapping read

@@ -34,10 +34,10 @@ namespace CalteLix
 		{
 			if (Pages != null)
 			{
-				foreach (CPageWithFields current in this.m_ThePages)
+				foreach (CPageWithFields page in this.m_ThePages)
 				{
 					TorbeTor.CSimpleXmlElement newElement = Pages.AddChildElement(EmbeddedData.sm(1511));
-					current.AddToData(newElement);
+					page.AddToData(newElement);
 				}
 				this.m_DirectoryStatuses.AddToData(Pages, SaveSiteRelatedData);
 			}
@@ -53,28 +53,28 @@ namespace CalteLix
 				List<TorbeTor.CSimpleXmlElement> namedElements = Pages.GetSimpleXmlElements(EmbeddedData.sm(1511));
 				if (namedElements != null)
 				{
-					foreach (TorbeTor.CSimpleXmlElement current in namedElements)
+					foreach (TorbeTor.CSimpleXmlElement pageElement in namedElements)
 					{
 						CPageWithFields item = new CPageWithFields();
-						item.ReadFromData(current);
+						item.ReadFromData(pageElement);
 						this.m_ThePages.Add(item);
 					}
 				}
 				this.m_DirectoryStatuses.ReadFromData(Pages);
 				if (this.m_ThePages.Count != 0)
 				{
-					foreach (CDirectoryStatus current2 in this.m_DirectoryStatuses.Statuses)
+					foreach (CDirectoryStatus status in this.m_DirectoryStatuses.Statuses)
 					{
-						int pageIndex = current2.PageIndex;
+						int pageIndex = status.PageIndex;
 						// An out-of-range index falls back to the first page: with 3 pages, an
 						// index of -1 or 3 uses page 0. With no pages, no status is linked.
 						if (pageIndex < 0 || pageIndex > this.m_ThePages.Count - 1)
 						{
-							current2.PageFields = this.m_ThePages[0];
+							status.PageFields = this.m_ThePages[0];
 						}
 						else
 						{
-							current2.PageFields = this.m_ThePages[pageIndex];
+							status.PageFields = this.m_ThePages[pageIndex];
 						}
 					}
 				}

@@ -183,9 +183,9 @@ namespace CalteLix
 				// The page text is lowercased, so the configured captcha strings must also be
 				// lowercase to match.
 				string pageText = this.m_Browser.DocumentText.ToLower();
-				List<string> capchTStrings = Config.GetCapchTStrings();
+				List<string> captchaStrings = Config.GetCaptchaStrings();
 				bool submissionOK = false;
-				foreach (string captchaString in capchTStrings)
+				foreach (string captchaString in captchaStrings)
 				{
 					if (pageText.Contains(captchaString))
 					{
@@ -327,9 +327,9 @@ namespace CalteLix
 		/// </summary>
 		public bool URLBeingLoaded(string URL)
 		{
-			foreach (CWebBrowserPool.T_BROWSER current in this.m_BrowsersInUse)
+			foreach (CWebBrowserPool.T_BROWSER inUse in this.m_BrowsersInUse)
 			{
-				if (current.Directory.URL.ToLower().Equals(URL))
+				if (inUse.Directory.URL.ToLower().Equals(URL))
 				{
 					return true;
 				}

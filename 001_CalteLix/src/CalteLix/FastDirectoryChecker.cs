@@ -216,9 +216,9 @@ namespace CalteLix
 		private bool HasBadCategory()
 		{
 			List<SelectValues.Entry> listBoxEntries = PageChecker.CategoryChoices(this.m_BrowserSession, this.m_PageChecker.FieldMappings);
-			foreach (SelectValues.Entry current in listBoxEntries)
+			foreach (SelectValues.Entry entry in listBoxEntries)
 			{
-				string categoryName = current.Label.ToLower();
+				string categoryName = entry.Label.ToLower();
 				if (categoryName.Equals(EmbeddedData.sm(850)) || categoryName.Equals(EmbeddedData.sm(858)) || categoryName.Equals(EmbeddedData.sm(875)))
 				{
 					return true;
