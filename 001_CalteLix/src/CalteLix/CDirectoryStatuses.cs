@@ -524,7 +524,7 @@ namespace CalteLix
         // ---------------------------------------------------------------
         public void AddGoodToData(CSimpleXmlElement ParentElement)
         {
-            if ((object)ParentElement != null)
+            if (ParentElement != null)
             {
                 foreach (CDirectoryStatus Status in mStatuses)
                 {
@@ -533,7 +533,7 @@ namespace CalteLix
                     if (Status.IsGood && Status.IsFast)
                     {
                         CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
-                        if ((object)Element != null)
+                        if (Element != null)
                         {
                             Status.AddToData(Element, false);
                         }
@@ -547,7 +547,7 @@ namespace CalteLix
         // ---------------------------------------------------------------
         public void AddToData(CSimpleXmlElement ParentElement, bool SaveSiteRelatedData)
         {
-            if ((object)ParentElement != null)
+            if (ParentElement != null)
             {
                 // Directories not tied to a site are written first
                 foreach (CDirectoryStatus Status in mStatuses)
@@ -555,7 +555,7 @@ namespace CalteLix
                     if (!Status.IsSiteRelated)
                     {
                         CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
-                        if ((object)Element != null)
+                        if (Element != null)
                         {
                             Status.AddToData(Element, SaveSiteRelatedData);
                         }
@@ -569,7 +569,7 @@ namespace CalteLix
                     if (Status.IsSiteRelated)
                     {
                         CSimpleXmlElement Element = ParentElement.AddChildElement(EmbeddedData.sm(462));
-                        if ((object)Element != null)
+                        if (Element != null)
                         {
                             Status.AddToData(Element, SaveSiteRelatedData);
                         }
@@ -608,7 +608,7 @@ namespace CalteLix
             // empty.
             mStatuses.Clear();
 
-            if ((object)ParentElement != null)
+            if (ParentElement != null)
             {
                 List<CSimpleXmlElement> Elements = ParentElement.GetSimpleXmlElements(EmbeddedData.sm(462));
                 if (Elements != null)

@@ -694,10 +694,10 @@ namespace CalteLix
                 m_Reciprocal = ParentElement.GetElement("Reciprocal", "");
 
                 // Get the directory settings
-                SubmitLimit = (int) ParentElement.GetElementAsInt("SubmitLimit", -1);
+                SubmitLimit = ParentElement.GetElementAsInt("SubmitLimit", -1);
                 // Both limits fall back to -1 when their element is absent, and the value returned
                 // for the numeric default is cast to int.
-                DailySubmitLimit = (int) ParentElement.GetElementAsInt("DailySubmitLimit", -1);
+                DailySubmitLimit = ParentElement.GetElementAsInt("DailySubmitLimit", -1);
                 // These flags count only the exact text Yes as true. A missing element or any
                 // other text, such as yes or True, gives false.
                 DeepCategoryMatching = ParentElement.GetElement("DeepCategoryMatching", "No").Equals("Yes");
