@@ -807,7 +807,7 @@ namespace TorbeTor
             {
                 if (ObjectSelectionChanged != null)
                 {
-                    if ((GLItem)e.Item != null)
+                    if (e.Item != null)
                     {
                         bool Checked = false;
                         // Find out if this has a checkbox
@@ -819,8 +819,8 @@ namespace TorbeTor
                             {
                                 if (Column.SubItemCheckBoxes)
                                 {
-                                    Checked = ((SliQListView.GLItem)e.Item).SubItems[Iter].Checked;
-                                    ObjectSelectionChanged(((SliQListView.GLItem)e.Item).Tag, ((SliQListView.GLItem)e.Item).Selected, Checked);
+                                    Checked = e.Item.SubItems[Iter].Checked;
+                                    ObjectSelectionChanged(e.Item.Tag, e.Item.Selected, Checked);
                                     break;
                                 }
                                 Iter += 1;

@@ -90,7 +90,7 @@ namespace TaskPanelLibrary
 		public CTaskPane AddPane(string Title)
 		{
 			CTaskPane Pane = new CTaskPane();
-			int Index = panes.Add(Pane);
+			panes.Add(Pane);
 			Controls.Add(Pane);
 			Pane.Title = Title;
 			return Pane;
