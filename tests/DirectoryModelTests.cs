@@ -54,7 +54,7 @@ namespace Tests
             Assert.Equal(new[] { 2, 2, 1, 1, 1, 1 }, new[] { NV, Failed, Skipped, Succeeded, Slow, Fast });
             List.DirectoryStats(null, true, out NV, out Failed, out Skipped, out Succeeded, out Slow, out Fast);
             Assert.Equal(new[] { 1, 2, 0, 1, 0, 1 }, new[] { NV, Failed, Skipped, Succeeded, Slow, Fast });
-            var Exclude = new XmlConfig(TempFile()) { BS = false };
+            var Exclude = new XmlConfig(TempFile()) { AutoSave = false };
             Exclude["b.com/"] = "excluded";
             var Manager = new CDirectoryCategoryManager(new XmlConfig(TempFile()), Exclude);
             List.DirectoryStats(Manager, false, out NV, out Failed, out Skipped, out Succeeded, out Slow, out Fast);
@@ -340,10 +340,10 @@ namespace Tests
         [Fact]
         public void CategoryManagerAndUniqueDirectories()
         {
-            var Categories = new XmlConfig(TempFile()) { BS = false };
+            var Categories = new XmlConfig(TempFile()) { AutoSave = false };
             Categories["http://www.dir.com/add.php"] = "arts.html";
             Categories["other.com"] = "news.html";
-            var Exclude = new XmlConfig(TempFile()) { BS = false };
+            var Exclude = new XmlConfig(TempFile()) { AutoSave = false };
             Exclude["bad.com/"] = "x";
             var Manager = new CDirectoryCategoryManager(Categories, Exclude);
             Assert.Equal("arts.html", Manager.CategoryForDir("http://www.dir.com/add.php"));
@@ -445,7 +445,7 @@ namespace Tests
                 Original = SpinnerChiefData.T_ORIGINAL.KEEP_ORIGINAL_WORD, WordsCount = -2, ProtectHtml = SpinnerChiefData.T_PROTECT_HTML.DO_NOT_PROTECT,
                 SpinHtml = SpinnerChiefData.T_SPIN_HTML.DO_NOT_SPIN, WordQuality = SpinnerChiefData.T_WORD_QUALITY.FAVOURITE, Thesaurus = "127.0.0.1:9001" };
             Settings.Save(Config);
-            Assert.True(Config.BS);
+            Assert.True(Config.AutoSave);
             var Loaded = new SpinnerChiefData();
             Loaded.LoadFrom(new XmlConfig(File));
             foreach (var Property in typeof(SpinnerChiefData).GetProperties())
@@ -454,7 +454,7 @@ namespace Tests
             }
             Assert.True(Loaded.OKToUse);
 
-            var Odd = new XmlConfig(TempFile()) { BS = false };
+            var Odd = new XmlConfig(TempFile()) { AutoSave = false };
             Odd["WordQuality"] = "09";
             Odd["SpinFrequency"] = "7";
             Odd["WordsCount"] = "five";

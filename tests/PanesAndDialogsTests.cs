@@ -195,7 +195,7 @@ namespace Tests
                 var Fast = new List<T_URL_INFO> { new T_URL_INFO { URL = "http://fast/", PR = 3 } };
                 var Good = new List<T_URL_INFO>();
                 var Slow = new List<T_URL_INFO> { new T_URL_INFO { URL = "http://slow/", PR = 0 } };
-                var Categories = new XmlConfig(System.IO.Path.GetTempFileName() + ".xml") { BS = false };
+                var Categories = new XmlConfig(System.IO.Path.GetTempFileName() + ".xml") { AutoSave = false };
                 object[] Given = null;
                 bool OkDuring = true;
                 var Dialog = new FormAddCustomDirectoriesHandler(Fast, Good, Slow, Categories, "arts.html", true, "misc.html", false);

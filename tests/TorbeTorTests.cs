@@ -59,12 +59,12 @@ namespace Tests
         }
 
         [Fact]
-        public void SettingsKeepAnyKeyAcrossSaveAndSaveAtOnceWithBS()
+        public void SettingsKeepAnyKeyAcrossSaveAndSaveAtOnceWithAutoSave()
         {
             string File = TempFile();
             const string Key = "http://example.com/a b?c=<d>&e";
             var Config = new XmlConfig(File);
-            Config.BS = false;
+            Config.AutoSave = false;
             Config[Key] = "first value";
             Config["Count"] = "2";
             Assert.False(System.IO.File.Exists(File));
@@ -74,7 +74,7 @@ namespace Tests
             Assert.Equal("first value", Again[Key]);
             Assert.Equal("2", Again.ReadString("Count"));
             Assert.Equal("", Again.ReadString("Missing"));
-            Again.BS = true;
+            Again.AutoSave = true;
             Again["Count"] = "3";
             Assert.Equal("3", new XmlConfig(File).ReadString("Count"));
         }

@@ -9,7 +9,7 @@ namespace TorbeTor
     {
         private string m_FileName;
         private Dictionary<string, string> m_Values = new Dictionary<string, string>();
-        private bool m_BS = true;
+        private bool m_AutoSave = true;
 
         /// <summary>Reads FileName when it exists; otherwise starts empty.</summary>
         public XmlConfig(string FileName)
@@ -31,10 +31,10 @@ namespace TorbeTor
         }
 
         /// <summary>When true (the default) every assignment is saved to the file at once.</summary>
-        public bool BS
+        public bool AutoSave
         {
-            get { return m_BS; }
-            set { m_BS = value; }
+            get { return m_AutoSave; }
+            set { m_AutoSave = value; }
         }
 
         public string this[string Key]
@@ -43,7 +43,7 @@ namespace TorbeTor
             set
             {
                 m_Values[Key] = value;
-                if (m_BS)
+                if (m_AutoSave)
                 {
                     Save();
                 }

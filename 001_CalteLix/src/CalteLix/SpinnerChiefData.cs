@@ -158,11 +158,11 @@ namespace CalteLix
         }
         public void Save(XmlConfig Config)
         {
-            // Config.BS is cleared for the writes and the caller's value is put back after
+            // Config.AutoSave is cleared for the writes and the caller's value is put back after
             // Config.Save, so saving leaves that flag as it found it.
-            bool oldbs = Config.BS;
+            bool oldAutoSave = Config.AutoSave;
 
-            Config.BS = false;
+            Config.AutoSave = false;
             Config["SpinType"] = ((int)SpinType).ToString();
             Config["AutoSpin"] = ((int)AutoSpin).ToString();
             Config["IPAndPort"] = IPAndPort;
@@ -177,7 +177,7 @@ namespace CalteLix
             Config["Thesaurus"] = Thesaurus;
             Config.Save();
 
-            Config.BS = oldbs;
+            Config.AutoSave = oldAutoSave;
         }
 
         /// <summary>
