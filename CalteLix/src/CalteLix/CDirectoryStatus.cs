@@ -159,8 +159,8 @@ namespace CalteLix
         /// <summary>What a browser's InnerText holds for &amp;nbsp;.</summary>
         public const string NB_SPACE = "\u00A0";
         /// <summary>The fragment mark: an address is cut at it (see UniqueDirectories).</summary>
-        public const string NB_PRODUCT_TABBED = "#";
-        public const string NB_PRODUCT_TABULATE = "www.";
+        public const string URL_FRAGMENT_MARK = "#";
+        public const string WWW_PREFIX = "www.";
     }
 }
 

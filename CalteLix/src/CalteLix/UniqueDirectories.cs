@@ -26,11 +26,11 @@ namespace CalteLix
         {
             URL = URL.ToLower();
             URL = URL.Replace("http://", "");
-            URL = URL.Replace(C_PELVIMEX_DIR_UTIL.NB_PRODUCT_TABULATE, "");
-            // When NB_PRODUCT_TABBED appears but not as the last character, the URL is cut at its
+            URL = URL.Replace(C_PELVIMEX_DIR_UTIL.WWW_PREFIX, "");
+            // When URL_FRAGMENT_MARK appears but not as the last character, the URL is cut at its
             // last occurrence and then all trailing '/' characters are removed, so a cut leaving
             // 'site/dir//' ends as 'site/dir'.
-            Int32 Index = URL.LastIndexOf(C_PELVIMEX_DIR_UTIL.NB_PRODUCT_TABBED);
+            Int32 Index = URL.LastIndexOf(C_PELVIMEX_DIR_UTIL.URL_FRAGMENT_MARK);
             if (Index != -1)
             {
                 //get rid of anything that has a # in it, because Webkit (or is it WebBrowser Control?) ignores it
