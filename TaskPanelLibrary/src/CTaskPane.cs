@@ -458,7 +458,7 @@ namespace TaskPanelLibrary
             Ctrl.Text = Text;
             Ctrl.ForeColor = _ActionForeColor;
             Ctrl.BackColor = _ActionBackColor;
-            int Index = ActionControls.Add(Ctrl);
+            ActionControls.Add(Ctrl);
             Controls.Add(Ctrl);
             Ctrl.TakeActionEvent += new CTaskPaneAction.TakeAction(MyAction_TakeActionEvent);
             if (IsPropertiesReady)

@@ -294,7 +294,7 @@ namespace TorbeTor
             {
                 // Already on the UI thread here, so SetActionText updates the label directly.
                 SetActionText(PercentComplete.ToString() + @" %: Clicking Link...");
-                int iOut = m_lstListOfLinks.Items.Add(Link);
+                m_lstListOfLinks.Items.Add(Link);
             }
         }
 

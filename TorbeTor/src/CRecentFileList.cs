@@ -64,9 +64,9 @@ namespace TorbeTor
             CSimpleXmlElement oPARENT = new CSimpleXmlElement(@"RecentFileList");
             foreach(string strRecentFile in RecentFiles)
             {
-                CSimpleXmlElement oCHILD = oPARENT.AddChildElement(@"RecentlyOpenedFile", strRecentFile);
+                oPARENT.AddChildElement(@"RecentlyOpenedFile", strRecentFile);
             }
-            bool bOut = oPARENT.SaveTo(m_strFileName, true);
+            oPARENT.SaveTo(m_strFileName, true);
         }
 
         public System.Collections.Generic.List<string> RecentFiles

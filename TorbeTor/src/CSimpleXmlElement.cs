@@ -58,7 +58,7 @@ namespace TorbeTor
         public CSimpleXmlElement AddChildElement(string Name)
         {
             CSimpleXmlElement element = Create(m_XmlDocument, Name);
-            XmlNode xnTempEvent = m_Node.AppendChild(element.m_Node);
+            m_Node.AppendChild(element.m_Node);
             return element;
         }
 
@@ -117,7 +117,7 @@ namespace TorbeTor
             XmlNode node;
             node = m_XmlDocument.CreateAttribute(Name);
             node.Value = Value;
-            XmlNode nodeRval = m_Node.Attributes.SetNamedItem(node);
+            m_Node.Attributes.SetNamedItem(node);
         }
 
         /// <summary>
@@ -505,7 +505,7 @@ namespace TorbeTor
                 {
                     XmlDeclaration newChild = m_XmlDocument.CreateXmlDeclaration("1.0", null, null);
                     XmlElement root = m_XmlDocument.DocumentElement;
-                    XmlNode inserted = m_XmlDocument.InsertBefore(newChild, root);
+                    m_XmlDocument.InsertBefore(newChild, root);
                 }
                 m_XmlDocument.PreserveWhitespace = PreserveWhitespace;
                  using (XmlWriter wr = XmlWriter.Create(FileName))

@@ -24,7 +24,7 @@ namespace TorbeTor
 
         public static void Release()
         {
-            int iTemp = m_oSem.Release();
+            m_oSem.Release();
         }
     }
 

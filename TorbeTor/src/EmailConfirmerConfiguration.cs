@@ -131,11 +131,11 @@ namespace TorbeTor
         {
             if(ParentElement != null)
             {
-                CSimpleXmlElement oCONDelete = ParentElement.AddChildElement("ConfenOnlyDeleteIfLinkClicked", ((OnlyDeleteEmailIfLinkClicked == true) ? "1" : "0"));
-                CSimpleXmlElement oCONCAL = ParentElement.AddChildElement("ConfenClickAllLinks", ((ClickAllLinks == true) ? "1" : "0"));
-                CSimpleXmlElement oCONEFW = ParentElement.AddChildElement("ConfenClickEmailsWithURLQueryString", ((ClickEmailsWithURLQueryString == true) ? "1" : "0"));
-                CSimpleXmlElement oCONCLUWKD = ParentElement.AddChildElement("ConfenClickLinksUsingKeywords", ((ClickURLsWithKeywords == true) ? "1" : "0"));
-                CSimpleXmlElement oCONExKey = ParentElement.AddChildElement("ConfexkEnabled", ((ExcludeKeywordsEnabled == true) ? "1" : "0"));
+                ParentElement.AddChildElement("ConfenOnlyDeleteIfLinkClicked", ((OnlyDeleteEmailIfLinkClicked == true) ? "1" : "0"));
+                ParentElement.AddChildElement("ConfenClickAllLinks", ((ClickAllLinks == true) ? "1" : "0"));
+                ParentElement.AddChildElement("ConfenClickEmailsWithURLQueryString", ((ClickEmailsWithURLQueryString == true) ? "1" : "0"));
+                ParentElement.AddChildElement("ConfenClickLinksUsingKeywords", ((ClickURLsWithKeywords == true) ? "1" : "0"));
+                ParentElement.AddChildElement("ConfexkEnabled", ((ExcludeKeywordsEnabled == true) ? "1" : "0"));
                 //Write all keywords to file
                 CSimpleXmlElement oKEYWORDS = ParentElement.AddChildElement("Keywords");
                 if(Keywords != null)

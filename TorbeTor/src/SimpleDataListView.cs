@@ -274,7 +274,7 @@ namespace TorbeTor
                 SliQListView.GLItem Item = new SliQListView.GLItem();
                 Item.Text = Values[0];
                 Item.Tag = Tag;
-                int currentIndex = mListControl.Items.Add(Item);
+                mListControl.Items.Add(Item);
                 MaxColumnString(0, Values[0]);
                 // Values start at index 1, so a ColorCol of 0 or -1 colours no cell.
                 for (int Index = 1; Index <= Values.Length - 1; Index++)

@@ -265,7 +265,7 @@ namespace CalteLix
                         // Each entry goes to the end, so after loading, position n holds the nth
                         // FieldMapping child; for example, three children land at indexes 0, 1 and
                         // 2.
-                        int i = this.FieldMappings.Add(fm);
+                        this.FieldMappings.Add(fm);
                     }
                 }
             }

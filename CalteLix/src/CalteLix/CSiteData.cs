@@ -319,17 +319,17 @@ namespace CalteLix
                 {
                     foreach (string Title in m_Titles)
                     {
-                        TorbeTor.CSimpleXmlElement TitleElement = TitlesElement.AddChildElement("Title",
+                        TitlesElement.AddChildElement("Title",
                             Title);
                     }
                 }
 
                 // Add the URL
-                TorbeTor.CSimpleXmlElement URLElement = ParentElement.AddChildElement("URL",
+                ParentElement.AddChildElement("URL",
                     m_URL);
 
                 // Add the last save date
-                TorbeTor.CSimpleXmlElement LastSaveDateElement = ParentElement.AddChildElement("LastSaveDate",
+                ParentElement.AddChildElement("LastSaveDate",
                     m_LastSaveDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 // Descriptions are written in the same order as the titles, so index i still pairs
@@ -339,23 +339,23 @@ namespace CalteLix
                 {
                     foreach (string Description in m_Descriptions)
                     {
-                        TorbeTor.CSimpleXmlElement DescriptionElement = DescriptionsElement.AddChildElement("Description", 
+                        DescriptionsElement.AddChildElement("Description", 
                             Description);
                     }
                 }
                 // Add the name
-                TorbeTor.CSimpleXmlElement NameElement = ParentElement.AddChildElement("Name",
+                ParentElement.AddChildElement("Name",
                     m_Name);
                 // Add the email
-                TorbeTor.CSimpleXmlElement EmailElement = ParentElement.AddChildElement("Email",
+                ParentElement.AddChildElement("Email",
                     m_Email);
                 // Add the phone number and its extension
-                TorbeTor.CSimpleXmlElement PhoneElement = ParentElement.AddChildElement("Phone",
+                ParentElement.AddChildElement("Phone",
                     m_Phone);
-                TorbeTor.CSimpleXmlElement PhoneExtensionElement = ParentElement.AddChildElement("PhoneExtension",
+                ParentElement.AddChildElement("PhoneExtension",
                     m_PhoneExtension);
                 // Add the "use the site's description for the meta description"
-                TorbeTor.CSimpleXmlElement UseDescriptionForMetaElement = ParentElement.AddChildElement("UseDescriptionForMeta",
+                ParentElement.AddChildElement("UseDescriptionForMeta",
                     m_UseDescriptionForMeta ? "Yes" : "No");
                 // Add the categories 
                 TorbeTor.CSimpleXmlElement CategoriesElement = ParentElement.AddChildElement("Categories");
@@ -383,22 +383,22 @@ namespace CalteLix
                     }
                 }
                 // Add the reciprocal
-                TorbeTor.CSimpleXmlElement ReciprocalElement = ParentElement.AddChildElement("Reciprocal",
+                ParentElement.AddChildElement("Reciprocal",
                     m_Reciprocal);
                 // Add the submit limit
-                TorbeTor.CSimpleXmlElement SubmitLimitElement = ParentElement.AddChildElement("SubmitLimit",
+                ParentElement.AddChildElement("SubmitLimit",
                     SubmitLimit.ToString());
                 // Add the daily submit limit
-                TorbeTor.CSimpleXmlElement DailySubmitLimitElement = ParentElement.AddChildElement("DailySubmitLimit",
+                ParentElement.AddChildElement("DailySubmitLimit",
                     DailySubmitLimit.ToString());
                 // Add the deep category matching
-                TorbeTor.CSimpleXmlElement DeepCategoryMatchingElement = ParentElement.AddChildElement("DeepCategoryMatching",
+                ParentElement.AddChildElement("DeepCategoryMatching",
                     DeepCategoryMatching ? "Yes" : "No");
                 // Add the random category usage
-                TorbeTor.CSimpleXmlElement RandomCategoryElement = ParentElement.AddChildElement("RandomCategory",
+                ParentElement.AddChildElement("RandomCategory",
                     RandomCategory ? "Yes" : "No");
                 // Add the AutoSkipByDefault value
-                TorbeTor.CSimpleXmlElement AutoSkipByDefaultElement = ParentElement.AddChildElement("AutoSkipByDefault",
+                ParentElement.AddChildElement("AutoSkipByDefault",
                     AutoSkipByDefault ? "Yes" : "No");
                 // Add the meta descriptions
                 TorbeTor.CSimpleXmlElement MetaDescriptionsElement = ParentElement.AddChildElement("MetaDescriptions");
@@ -408,15 +408,15 @@ namespace CalteLix
                 {
                     foreach (string MetaDescription in m_MetaDescriptions)
                     {
-                        TorbeTor.CSimpleXmlElement MetaDescriptionElement = MetaDescriptionsElement.AddChildElement("MetaDescription",
+                        MetaDescriptionsElement.AddChildElement("MetaDescription",
                             MetaDescription);
                     }
                 }
                 // Add the keywords 
-                TorbeTor.CSimpleXmlElement KeywordsElement = ParentElement.AddChildElement("Keywords",
+                ParentElement.AddChildElement("Keywords",
                     m_Keywords);
                 // Add the negative keywords
-                TorbeTor.CSimpleXmlElement NegativeKeywordsElement = ParentElement.AddChildElement("NegativeKeywords",
+                ParentElement.AddChildElement("NegativeKeywords",
                     m_NegativeKeywords);
 
                 // Add the submit records

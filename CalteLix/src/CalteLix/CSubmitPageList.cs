@@ -41,7 +41,7 @@ namespace CalteLix
             SPC.StateChanged += new SubmitPageControl.StateChangedHandler(AllSubmitPageControl_StateChanged);
             SPC.GetFieldData += new SubmitPageControl.GetFieldDataHandler(TheSubmitPageControl_GetFieldData);
             SPC.PageLoadProgress += new SubmitPageControl.PageLoadProgressHandler(TheSubmitPageControl_PageLoadProgress);
-            int Index = TheFormControls.Add(SPC);
+            TheFormControls.Add(SPC);
         }
         public void ClearPageLoadProgress()
         {
