@@ -1,4 +1,4 @@
-// Part 001: the directory model: status lists, site profiles, form values, mappings and pages,
+// CalteLix: the directory model: status lists, site profiles, form values, mappings and pages,
 // category manager and unique directories, select and radio parsing, spinner settings.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Part 002: EmailConfirmer and FormConfirmationEmails against a real POP3 server (dovecot) and
+// TorbeTor: EmailConfirmer and FormConfirmationEmails against a real POP3 server (dovecot) and
 // confirmation links served on 127.0.0.1.
 using System;
 using System.Collections.Generic;

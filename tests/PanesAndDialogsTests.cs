@@ -1,4 +1,4 @@
-// Part 001: the submission panes driven by CSubmitPageList, the browser pool, what runs of form
+// CalteLix: the submission panes driven by CSubmitPageList, the browser pool, what runs of form
 // filling without a page engine, and the two dialogs.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Part 003: the task panes' layout and action clicks, and the painted panels.
+// TaskPanelLibrary: the task panes' layout and action clicks, and the painted panels.
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;

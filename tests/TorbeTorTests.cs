@@ -1,4 +1,4 @@
-// Part 002: XML documents, settings, recent files, updates, login, e-mail settings, the list
+// TorbeTor: XML documents, settings, recent files, updates, login, e-mail settings, the list
 // view and the text, sort and number helpers.
 using System;
 using System.Collections.Generic;

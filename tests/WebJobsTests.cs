@@ -1,4 +1,4 @@
-// Part 001: the web jobs (browsing session, page check, listing search, directory check) against
+// CalteLix: the web jobs (browsing session, page check, listing search, directory check) against
 // pages served on 127.0.0.1 from tests/Pages.
 using System;
 using System.Collections.Generic;
